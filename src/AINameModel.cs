@@ -1,0 +1,5 @@
+public class AINameModel
+{
+    public int id;
+    public string name;
+}

@@ -1,0 +1,18 @@
+using Assets.Scripts;
+using Assets.Scripts.Controller;
+using Assets.Scripts.Data;
+using Assets.Scripts.UI;
+using UnityEngine;
+
+public class CameraFacingCtrl : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void LateUpdate()
+    {
+        transform.LookAt(transform.position + Camera.main.transform.rotation * Vector3.forward,Camera.main.transform.rotation*Vector3.up);
+    }
+}

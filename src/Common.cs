@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Common
+{
+    public enum State { IDLE, RUN, ATTACK, DESTROYED };
+}
