@@ -13,7 +13,7 @@ public class BuffCom : MonoBehaviour
     public void SetModel(BuffModel m)
     {
         model = m;
-        cd = m.duration;
+        cd = (float)m.duration;
         lastCd = (int) cd;
     }
 

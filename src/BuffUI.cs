@@ -19,7 +19,7 @@ public class BuffUI : MonoBehaviour
     public void UpdateView(BuffModel model)
     {
         buffModel = model;
-        cdTime = model.duration;
+        cdTime = (float)model.duration;
         label.text = model.duration.ToString();
         Sprite sp = Resources.Load<Sprite>(MyConfig.UIDir + model.icon);
         cdBg.sprite = sp;
@@ -40,7 +40,7 @@ public class BuffUI : MonoBehaviour
         if (buffModel != null)
         {
             cdTime -= Time.deltaTime;
-            slider.fillAmount = cdTime/buffModel.duration;
+            slider.fillAmount = cdTime/(float)buffModel.duration;
             UpdateCdLabel();
         }
     }

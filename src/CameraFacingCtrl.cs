@@ -1,7 +1,3 @@
-using Assets.Scripts;
-using Assets.Scripts.Controller;
-using Assets.Scripts.Data;
-using Assets.Scripts.UI;
 using UnityEngine;
 
 public class CameraFacingCtrl : MonoBehaviour

@@ -1,9 +1,3 @@
-using Assets.Scripts;
-using Assets.Scripts.Controller;
-using Assets.Scripts.Data;
-using Assets.Scripts.Entitys;
-using Assets.Scripts.Entitys.Model;
-using Assets.Scripts.EventDispatcher;
 using System.Collections;
 using UnityEngine;
 
@@ -119,7 +113,7 @@ public class ChasingPeopleDinosaur: BaseCom
     public void SetModel(DinosaurModel dinosaur)
     {
         this.model = dinosaur;
-        this.animator.speed = dinosaur.attack_speed;
+        this.animator.speed = (float)dinosaur.attack_speed;
         itemUI.UpdateView(dinosaur);
         this.hp = dinosaur.hp;
     }
@@ -141,7 +135,7 @@ public class ChasingPeopleDinosaur: BaseCom
             ChangeState(DinosaurAniState.Run);
             transform.LookAt(targetPos);
             StartCoroutine(ClearTarget());
-            meshAgent.speed = this.model.move_speed;
+            meshAgent.speed = (float)this.model.move_speed;
             meshAgent.isStopped = false;
         }
         else
@@ -175,12 +169,12 @@ public class ChasingPeopleDinosaur: BaseCom
         Collider[] colliders = getRangeEmpty();
         for (int i = 0; i < colliders.Length; i++)
         {
-            if (Utils.AttackRangeDetection(transform, colliders[i].transform, 30, this.model.attack_range + 1))
+            if (Utils.AttackRangeDetection(transform, colliders[i].transform, 30, (float)this.model.attack_range + 1))
             {
                 BaseCom role = colliders[i].GetComponent<BaseCom>();
                 if (role)
                 {
-                    role.Attacked(this.model.attack,this);
+                    role.Attacked((float)this.model.attack,this);
                 }
             }
         }
@@ -199,7 +193,7 @@ public class ChasingPeopleDinosaur: BaseCom
 
     public void FindTarget()
     {
-        Role role = StageCtrl.Instance.getLatelyRole(transform.position,this.model.scan_dis);
+        Role role = StageCtrl.Instance.getLatelyRole(transform.position,(float)this.model.scan_dis);
         if (role != null)
         {
             target = role.transform;

@@ -1,8 +1,3 @@
-using Assets.Scripts;
-using Assets.Scripts.Controller;
-using Assets.Scripts.Data;
-using Assets.Scripts.Entitys.Model;
-using Assets.Scripts.EventDispatcher;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -41,7 +36,7 @@ public class DinosaurMax : ChasingPeopleDinosaur
         Collider[] colliders = getAttackEmpty();
         for (int i = 0; i < colliders.Length; i++)
         {
-            if (Utils.AttackRangeDetection(transform, colliders[i].transform, 30, this.model.attack_range + 1))
+            if (Utils.AttackRangeDetection(transform, colliders[i].transform, 30, (float)this.model.attack_range + 1))
             {
                 var item = colliders[i].GetComponent<BaseCom>();
                 if (item)
@@ -161,7 +156,7 @@ public class DinosaurMax : ChasingPeopleDinosaur
     void Update()
     {
         if (GameController.Instance.gameState != GameState.Game) return;
-        meshAgent.speed = this.model.move_speed;
+        meshAgent.speed = (float)this.model.move_speed;
         if (isBack)
         {
             UpdateBack();
@@ -179,12 +174,12 @@ public class DinosaurMax : ChasingPeopleDinosaur
    
     public Collider[] getRangeEmpty()
     {
-        return Physics.OverlapSphere(transform.position, model.scan_dis + 0.2f, LayerMask.GetMask(MyConfig.ColliderTagRole));
+        return Physics.OverlapSphere(transform.position, (float)model.scan_dis + 0.2f, LayerMask.GetMask(MyConfig.ColliderTagRole));
     }
 
     public Collider[] getAttackEmpty()
     {
-        return Physics.OverlapSphere(transform.position, model.attack_range + 0, LayerMask.GetMask(MyConfig.ColliderTagRole));
+        return Physics.OverlapSphere(transform.position, (float)model.attack_range + 0, LayerMask.GetMask(MyConfig.ColliderTagRole));
     }
 
 

@@ -1,6 +1,3 @@
-using Assets.Scripts.Controller;
-using Assets.Scripts.Entitys;
-using Assets.Scripts.Entitys.Model;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Assets.Scripts.EventDispatcher;
 using UnityEngine;
 
 public class EventGlobal : MonoBehaviour

@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// The handlers are empty, so inputVector stays zero unless a subclass writes it.
+/// The handlers here are empty; the subclass JoystickComponentCtrl overrides them to write
+/// inputVector from the pointer.
 /// </summary>
 public class JoystickCtrl : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointerDownHandler {
 

@@ -140,7 +140,7 @@ public class MyConfig
         
     }
 
-    public static void AddScore(int score,bool send)
+    public static void AddScore(int score,bool send = false)
     {
         ZScore+=score;
         PlayerPrefs.SetInt(ZScoreKey, ZScore);

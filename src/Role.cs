@@ -78,12 +78,12 @@ public class Role : BaseCom , BuffCallBack
             weaponModifier = new MultiplicativeModifier();
             AddModifiers(weaponModifier);
         }
-        weaponModifier.modifiers.attack = weapon.attack_bonus;
-        weaponModifier.modifiers.hp = weapon.hp_bonus;
-        weaponModifier.modifiers.speed = weapon.move_speed_bonus;
-        weaponModifier.modifiers.attackSpeed = weapon.attack_speed_bonus;
-        weaponModifier.modifiers.attackRange = weapon.attack_range_bonus;
-        weaponModifier.modifiers.exp = weapon.score_bonus;
+        weaponModifier.modifiers.attack = (float)weapon.attack_bonus;
+        weaponModifier.modifiers.hp = (float)weapon.hp_bonus;
+        weaponModifier.modifiers.speed = (float)weapon.move_speed_bonus;
+        weaponModifier.modifiers.attackSpeed = (float)weapon.attack_speed_bonus;
+        weaponModifier.modifiers.attackRange = (float)weapon.attack_range_bonus;
+        weaponModifier.modifiers.exp = (float)weapon.score_bonus;
         weaponModifier.cd = int.MaxValue;
         weaponModel = weapon;
         
@@ -120,11 +120,11 @@ public class Role : BaseCom , BuffCallBack
 
         defaultStats = new Stats(1f);
         CharacterModel character = ModelManager.getInstance().characterModelMap[userModel.roleId];
-        defaultStats.attack = character.attack;
+        defaultStats.attack = (float)character.attack;
         defaultStats.hp = character.hp;
-        defaultStats.speed = character.move_speed;
-        defaultStats.attackSpeed = character.attack_speed;
-        defaultStats.attackRange = character.attack_range;
+        defaultStats.speed = (float)character.move_speed;
+        defaultStats.attackSpeed = (float)character.attack_speed;
+        defaultStats.attackRange = (float)character.attack_range;
         
         setInnerLevelModel(userModel.level);
         WeaponModel weapon = ModelManager.getInstance().weaponModelMap[userModel.weaponId];
@@ -207,9 +207,9 @@ public class Role : BaseCom , BuffCallBack
             AddModifiers(buffModifier);
         }
         buffModifier.cd = int.MaxValue;
-        buffModifier.modifiers.attack = buffModel.attack_add;
-        buffModifier.modifiers.attackSpeed = buffModel.attack_speed_add;
-        buffModifier.modifiers.scanDis = buffModel.scan_dis_add;
+        buffModifier.modifiers.attack = (float)buffModel.attack_add;
+        buffModifier.modifiers.attackSpeed = (float)buffModel.attack_speed_add;
+        buffModifier.modifiers.scanDis = (float)buffModel.scan_dis_add;
         
     }
 
@@ -231,7 +231,7 @@ public class Role : BaseCom , BuffCallBack
 
     public void BuffSecondCallBack(BuffCom com, BuffModel buffModel)
     {
-        AddHp(buffModel.hp_add);
+        AddHp((float)buffModel.hp_add);
     }
 
     public void UpdateModifiers()
@@ -451,7 +451,7 @@ public class Role : BaseCom , BuffCallBack
             EventDispatcher.GameEvent.DispatchEvent<string, string>(GameEvent.ON_MSG,userModel.userId, target.GetUserModel().userId);
             CharacterModel character = ModelManager.getInstance().characterModelMap[userModel.roleId];
             InnerlevelModel innerLevel = ModelManager.getInstance().getInnerlevelModel(userModel.roleId, levelNum);
-            target.addExp(character.score * innerLevel.score);
+            target.addExp((float)(character.score * innerLevel.score));
 
             if (userModel.userId == MyConfig.selfUser.userId)
             {
@@ -480,7 +480,7 @@ public class Role : BaseCom , BuffCallBack
             EventDispatcher.GameEvent.DispatchEvent<string, string>(GameEvent.ON_MSG_DINOSAUR, userModel.userName, target.GetModel().name);
             CharacterModel character = ModelManager.getInstance().characterModelMap[userModel.roleId];
             InnerlevelModel innerLevel = ModelManager.getInstance().getInnerlevelModel(userModel.roleId, levelNum);
-            target.addExp(character.score * innerLevel.score);
+            target.addExp((float)(character.score * innerLevel.score));
 
             if (userModel.userId == MyConfig.selfUser.userId)
             {
@@ -621,7 +621,7 @@ public class Role : BaseCom , BuffCallBack
             }
         }
 
-        itemUI.SetExp(this.exp / innerlevelModel.uplevel_need);
+        itemUI.SetExp(this.exp / (float)innerlevelModel.uplevel_need);
 
         EventDispatcher.GameEvent.DispatchEvent(GameEvent.ON_UPDATE_RANK);
 
@@ -639,12 +639,12 @@ public class Role : BaseCom , BuffCallBack
         this.innerlevelModel = model;
         levelNum = level;
         innerLevelModifier.cd = int.MaxValue;
-        innerLevelModifier.modifiers.attack = model.attack;
-        innerLevelModifier.modifiers.speed = model.move_speed;
-        innerLevelModifier.modifiers.hp = model.hp;
-        innerLevelModifier.modifiers.attackRange = model.attack_range;
-        innerLevelModifier.modifiers.attackSpeed = model.attack_speed;
-        innerLevelModifier.modifiers.exp= model.score;
+        innerLevelModifier.modifiers.attack = (float)model.attack;
+        innerLevelModifier.modifiers.speed = (float)model.move_speed;
+        innerLevelModifier.modifiers.hp = (float)model.hp;
+        innerLevelModifier.modifiers.attackRange = (float)model.attack_range;
+        innerLevelModifier.modifiers.attackSpeed = (float)model.attack_speed;
+        innerLevelModifier.modifiers.exp= (float)model.score;
 
     }
 

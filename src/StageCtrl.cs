@@ -252,10 +252,11 @@ public class StageCtrl : MonoBehaviour
 
 
             MultiplicativeModifier multiplicativeModifier = new MultiplicativeModifier();
-            multiplicativeModifier.modifiers.attack = aI.attack_percent;
-            multiplicativeModifier.modifiers.hp = aI.hp_percent;
-            multiplicativeModifier.modifiers.speed = aI.speed_percent;
+            multiplicativeModifier.modifiers.attack = (float)aI.attack_percent;
+            multiplicativeModifier.modifiers.hp = (float)aI.hp_percent;
+            multiplicativeModifier.modifiers.speed = (float)aI.speed_percent;
             multiplicativeModifier.cd = int.MaxValue;
+            role.AddModifiers(multiplicativeModifier);
 
 
 

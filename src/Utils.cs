@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using EventDispatcher;
-using GameSights;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -14,7 +12,7 @@ public class Utils
     //original:被创建的物体
     //parent:创建的物体的父节点
     //isActive:是否激活
-    public static GameObject CreateInstance(GameObject original, GameObject parent, bool isActive)
+    public static GameObject CreateInstance(GameObject original, GameObject parent, bool isActive = true)
     {
         GameObject go = GameObject.Instantiate(original, parent.transform, false);
         go.SetActive(isActive);
@@ -23,7 +21,7 @@ public class Utils
     //创建实例
     //original:被创建的物体
     //isActive:是否激活
-    public static GameObject CreateInstance(GameObject original, bool isActive)
+    public static GameObject CreateInstance(GameObject original, bool isActive = true)
     {
         GameObject go = GameObject.Instantiate(original);
         go.SetActive(isActive);
@@ -34,7 +32,7 @@ public class Utils
     //pos:创建对象显示基于世界坐标系的位置
     //q:位置中的朝向
     //isActive:是否激活
-    public static GameObject CreateInstance(GameObject original, Vector3 pos, Quaternion q, bool isActive)
+    public static GameObject CreateInstance(GameObject original, Vector3 pos, Quaternion q, bool isActive = true)
     {
         GameObject go = GameObject.Instantiate(original, pos, q);
         go.SetActive(isActive);

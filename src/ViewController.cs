@@ -71,7 +71,7 @@ public class ViewController
     /// <summary>
     /// Returns null until setCanvas has run. The show helpers use the cast result directly.
     /// </summary>
-    public ViewBase AddView(string fabName, bool isBottom)
+    public ViewBase AddView(string fabName, bool isBottom = false)
     {
         if (canvas == null)
         {
