@@ -45,6 +45,7 @@ public class ChestItem : MonoBehaviour
                 {
                     int rewardCoin = UnityEngine.Random.Range(100, 500);
                     coinLabel.text = "x" + rewardCoin;
+                    MyConfig.AddScore(rewardCoin, true);
                     coinNode.SetActive(true);
                 }
                 callBack(true);

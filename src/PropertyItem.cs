@@ -58,14 +58,14 @@ public class PropertyItem :UnityEngine.MonoBehaviour
             MyConfig.selfUser.upgradeLevelByType(growType, 1);
             if (growType == GrowType.Attack)
             {
-                MyConfig.AddScore(growModel.gold_attack_cost, true);
+                MyConfig.AddScore(-growModel.gold_attack_cost, true);
             }else if (growType == GrowType.Hp)
             {
-                MyConfig.AddScore(growModel.gold_hp_cost, true);
+                MyConfig.AddScore(-growModel.gold_hp_cost, true);
             }
             else if (growType == GrowType.Speed)
             {
-                MyConfig.AddScore(growModel.gold_speed_cost, true);
+                MyConfig.AddScore(-growModel.gold_speed_cost, true);
             }
         }else
         {

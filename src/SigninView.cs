@@ -58,7 +58,7 @@ public class SigninView : ViewBase
 
         if (model.reward_skinid != 0)
         {
-            SkinManager.getInstance().unlockSkin(model.id);
+            SkinManager.getInstance().unlockSkin(model.reward_skinid);
         }
 
         ViewController.getInstance().showTip(model.destext, 2);
@@ -89,7 +89,7 @@ public class SigninView : ViewBase
 
                 if (model.reward_skinid != 0)
                 {
-                    SkinManager.getInstance().unlockSkin(model.id);
+                    SkinManager.getInstance().unlockSkin(model.reward_skinid);
                 }
 
                 int curScore = MyConfig.ZScore;

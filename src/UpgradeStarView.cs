@@ -41,7 +41,7 @@ public class UpgradeStarView : ViewBase
 		{
 			PlatformManager.openAdvert(AdvertType.ExcitationVideo, new SuccessCallBack(() =>
 			{
-				MyConfig.AddScore(MyConfig.config.AdRewardCoin, false);
+				MyConfig.AddScore(coin * int.Parse(d), false);
 
 				EventDispatcher.GameEvent.DispatchEvent(12, coin * int.Parse(d));
 				DoubleCallBack();

@@ -171,6 +171,8 @@ public class UserModel
             starNum -= model.upgrade_need;
             this.star++;
         }
+        PlayerPrefs.SetInt("star", this.star);
+        PlayerPrefs.SetInt("starNum", starNum);
     }
 
 
