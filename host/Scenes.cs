@@ -186,7 +186,7 @@ static class Scenes
         var stage = Obj("StageCtrl", null, Vector3.zero);
         var sc = stage.AddComponent<StageCtrl>();
         sc.prefabManager = Obj("GPUInstancerManager", null, Vector3.zero).AddComponent<GPUInstancerPrefabManager>();
-        sc.pathsObj = Ring("paths", 12, 45, 0);
+        sc.pathsObj = Ring("paths", 12, 45, 0, 12);
         sc.buildPointObj = Ring("buildPoints", 10, 30, 0);
         sc.propPointObj = Ring("propPoints", 8, 15, 20);
         sc.treeNode = Obj("trees", null, Vector3.zero);
@@ -214,12 +214,12 @@ static class Scenes
 
     static GameObject Tree(string name) => Resources.Load<GameObject>("Prefab/" + name);
 
-    // Points on a circle around the island's centre.
-    static GameObject Ring(string name, int count, float radius, float angle0)
+    // Points around the island's centre, every other one on the inner circle if one is given.
+    static GameObject Ring(string name, int count, float radius, float angle0, float inner = 0)
     {
         var g = Obj(name, null, Vector3.zero);
         for (int i = 0; i < count; i++)
-            Obj(name + i, g.transform, Quaternion.Euler(0, angle0 + 360f * i / count, 0) * new Vector3(0, 0, radius));
+            Obj(name + i, g.transform, Quaternion.Euler(0, angle0 + 360f * i / count, 0) * new Vector3(0, 0, i % 2 == 1 && inner > 0 ? inner : radius));
         return g;
     }
 }
