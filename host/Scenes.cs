@@ -1,6 +1,7 @@
 // Builds each scene's objects when SceneManager loads it, as Unity would load the scene file:
 // "Load" (the start-up), "Main" (the lobby) and "SampleScene" (the match on the island).
 using System;
+using System.Linq;
 using GPUInstancer;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -17,7 +18,7 @@ static class Scenes
             switch (scene)
             {
                 case "Load": return new[] { Load() };
-                case "Main": return new[] { Camera(new Vector3(0, 1.2f, -4), 10), Audio(), Lobby() };
+                case "Main": return new[] { Camera(new Vector3(0, 1.2f, -4), 10), Audio() }.Concat(Lobby()).ToArray();
                 case "SampleScene": return Match();
                 default: throw new Exception("no scene " + scene);
             }
@@ -89,7 +90,7 @@ static class Scenes
         return canvas;
     }
 
-    static GameObject Lobby()
+    static GameObject[] Lobby()
     {
         var canvas = Ui("Canvas", null);
         var t = canvas.transform;
@@ -134,7 +135,7 @@ static class Scenes
         main.coinPlane = Ui("CoinPlane", t, 200, 580, 200, 60);
         main.coinPlane.AddComponent<CoinPlane>().coinText = Label("coin", main.coinPlane.transform, 0, 0);
         Ui("bottom", t);
-        return canvas;
+        return new[] { canvas, main.roleNode };
     }
 
     static GameObject[] Match()

@@ -95,6 +95,7 @@ public class PropertyItem :UnityEngine.MonoBehaviour
     private void sbCallBack()
     {
         MyConfig.selfUser.upgradeLevelByType(growType, 1);
+        updateItem();
         ViewController.getInstance().showTip("升级成功", 3.0f);
         if (growType == GrowType.Attack)
         {
