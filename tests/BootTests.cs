@@ -10,7 +10,7 @@ public class BootTests : GameTest
         Saved(("ZScore", 345), ("GameCount", 5));
         Start();
         Assert.Equal("Main", SceneManager.activeScene);
-        Assert.Equal(13, ModelManager.getInstance().aiModelMap.Count + 8);
+        Assert.True(SkinManager.getInstance().checkIsUnlock(201) && !SkinManager.getInstance().checkIsUnlock(202));
         Assert.Equal("345", Text("coin"));
         Assert.Equal(0, Engine.exceptions);
     }
