@@ -17,7 +17,7 @@ public static class EventType
     public const int GameOver = 6;
     public const int Revive = 7;
     public const int TimeOver = 8;
-    public const int ControlUI = 9;
+    public const int ControlUI = 10;
     public const int EndMoveState = 10;
     public const int UpdateKeyNum = 11;
     public const int PlayCoinAni = 12;

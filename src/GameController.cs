@@ -208,7 +208,7 @@ public class GameController : MonoBehaviour
 
     public IEnumerator SuspendTime()
     {
-        Role role = StageCtrl.Instance.allRoles[0];
+        Role role = StageCtrl.Instance.allRoles.Find(r => !r.GetIsDie());
         ViewController.getInstance().showTip(role.GetUserModel().userName + "获得了胜利!", 3);
         GameOverlayWindowCtrl.instance.NavigatorJoystickComponent.Hide();
         yield return new WaitForSeconds(3);

@@ -166,7 +166,11 @@ public class UserModel
     {
         starNum += star;
         StarModel model = ModelManager.getInstance().starModelMap[this.star];
-        if (starNum > model.upgrade_need)
+        if (starNum > model.upgrade_need && this.star >= ModelManager.getInstance().maxStar)
+        {
+            starNum = model.upgrade_need;
+        }
+        else if (starNum > model.upgrade_need)
         {
             starNum -= model.upgrade_need;
             this.star++;
