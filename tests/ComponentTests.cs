@@ -12,20 +12,10 @@ public class ComponentTests : GameTest
 
     static void Match(string platform = null, JsbBase jsb = null)
     {
-        Saved(("GameCount", 5), ("SigninShowNovice", 1), ("lastSiginTimer", Utils.DateTimeToStamp(DateTime.Now)));
+        PastGuides();
         Start(platform);
         if (jsb != null) PlatformManager.Jsb = jsb;
         Do("click btnStart", "wait 3");
-    }
-
-    // What the game prints to the console while the action runs.
-    static string Log(Action a)
-    {
-        var old = Console.Out;
-        var w = new StringWriter();
-        Console.SetOut(w);
-        try { a(); } finally { Console.SetOut(old); }
-        return w.ToString();
     }
 
     [Fact]

@@ -34,6 +34,30 @@ public abstract class GameTest
             if (v is int i) PlayerPrefs.SetInt(k, i); else PlayerPrefs.SetString(k, v.ToString());
     }
 
+    // A player past the novice games, signed in today and past the sign-in hint.
+    protected static void PastGuides() => Saved(("GameCount", 5), ("SigninShowNovice", 1), ("lastSiginTimer", Utils.DateTimeToStamp(DateTime.Now)));
+
+    // What the game prints to the console while the action runs.
+    protected static string Log(Action a)
+    {
+        var old = Console.Out;
+        var w = new StringWriter();
+        Console.SetOut(w);
+        try { a(); } finally { Console.SetOut(old); }
+        return w.ToString();
+    }
+
+    // A bridge whose ads are cached or not and succeed or fail at once; it counts vibrations.
+    protected class TestJsb : JsbBase
+    {
+        public bool cached = true, fail;
+        public int vibrations;
+        public override bool getIsCachedVideo() => cached;
+        public override void openVibrateShort() => vibrations++;
+        public override void openAdvert(AdvertType type) =>
+            EventDispatcher.GameEvent.DispatchEvent(Event.advertComplate, (int)type + "," + (fail ? 0 : 1));
+    }
+
     protected static void Start(string platform = null) => Host.Start(platform);
     protected static void Do(params string[] commands) { foreach (var c in commands) Host.Run(c); }
     protected static GameObject Obj(string name) => Host.Find(name);

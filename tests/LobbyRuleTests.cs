@@ -32,11 +32,11 @@ public class LobbyRuleTests : LobbyTest
     public void Signin_ad_fail_or_no_ad_claims_nothing()
     {
         Lobby(("lastSiginTimer", DaysAgo(1)));
-        PlatformManager.Jsb = new AdJsb { code = 0 };
+        PlatformManager.Jsb = new TestJsb { fail = true };
         Do("click btnSigninAd", "wait 0.2");
         Assert.True(Shown("adFail") && !Shown("noAd"));
         Do("click btnAdTipClose", "wait 0.2");
-        PlatformManager.Jsb = new AdJsb { cached = false };
+        PlatformManager.Jsb = new TestJsb { cached = false };
         Do("click btnSigninAd", "wait 0.2");
         Assert.True(Shown("noAd") && !Shown("adFail"));
         Assert.Equal(200, MyConfig.ZScore);
@@ -68,16 +68,16 @@ public class LobbyRuleTests : LobbyTest
     {
         Lobby(("ZScore", 10));
         Assert.True(ChildShown("propHp", "adIcon") && !ChildShown("propHp", "coinIcon") && !ChildShown("propHp", "red"));
-        PlatformManager.Jsb = new AdJsb { code = 0 };
+        PlatformManager.Jsb = new TestJsb { fail = true };
         Do("click propHp", "wait 0.2");
         Assert.True(Shown("adFail"));
         Do("click btnAdTipClose");
-        PlatformManager.Jsb = new AdJsb { cached = false };
+        PlatformManager.Jsb = new TestJsb { cached = false };
         Do("click propHp", "wait 0.2");
         Assert.True(Shown("noAd"));
         Do("click btnAdTipClose");
         Assert.Equal(1, MyConfig.selfUser.grade_hp);
-        PlatformManager.Jsb = new AdJsb();
+        PlatformManager.Jsb = new TestJsb();
         Do("click propHp", "wait 0.2");
         Assert.Equal((2, 2, 10), (MyConfig.selfUser.grade_hp, PlayerPrefs.GetInt("grade_hp"), MyConfig.ZScore));
         // The item shows the new grade.
@@ -124,10 +124,10 @@ public class LobbyRuleTests : LobbyTest
         Assert.Equal("0/3", Text("adLabel"));
         Do("click btnSkinAd", "click btnSkinAd");
         Assert.Equal("2/3", Text("adLabel"));
-        PlatformManager.Jsb = new AdJsb { code = 0 };
+        PlatformManager.Jsb = new TestJsb { fail = true };
         Do("click btnSkinAd", "wait 0.2", "click btnAdTipClose");
         Assert.Equal(2, SkinManager.getInstance().getUnlockCount(204));
-        PlatformManager.Jsb = new AdJsb();
+        PlatformManager.Jsb = new TestJsb();
         Do("click btnSkinAd", "wait 0.2");
         Assert.True(SkinManager.getInstance().checkIsUnlock(204));
         Assert.True(Shown("btnSkinUse") && !Shown("btnSkinAd"));
@@ -175,7 +175,7 @@ public class LobbyRuleTests : LobbyTest
     public void Trial_ad_fail_gives_nothing_and_skip_gives_the_trial_without_count()
     {
         Lobby();
-        PlatformManager.Jsb = new AdJsb { code = 0 };
+        PlatformManager.Jsb = new TestJsb { fail = true };
         Do("click btnWeapon", "wait 0.2");
         Assert.True(Shown("adFail"));
         Assert.Equal(-1, SkinManager.getInstance().trialWeaponId);
@@ -228,16 +228,16 @@ public class LobbyRuleTests : LobbyTest
     public void Ad_round_trip_after_a_failure_pays_once_and_ignores_stray_answers()
     {
         Lobby();
-        PlatformManager.Jsb = new AdJsb { code = 0 };
+        PlatformManager.Jsb = new TestJsb { fail = true };
         Do("click btnFree", "wait 0.5", "click btnFreeCoinReward", "wait 0.2");
         Assert.True(Shown("adFail") && Shown("FreeCoinView(Clone)"));
         EventDispatcher.GameEvent.DispatchEvent(Event.advertComplate, "2,1");
         Assert.Equal(200, MyConfig.ZScore);
-        PlatformManager.Jsb = new AdJsb();
+        PlatformManager.Jsb = new TestJsb();
         Do("click btnAdTipClose", "click btnFreeCoinReward", "wait 2");
         Assert.Equal(300, MyConfig.ZScore);
         Assert.Equal("300", Text("coin"));
-        PlatformManager.Jsb = new AdJsb { cached = false };
+        PlatformManager.Jsb = new TestJsb { cached = false };
         Do("click btnFree", "wait 0.5", "click btnFreeCoinReward", "wait 0.2");
         Assert.True(Shown("noAd"));
         Do("click btnAdTipClose", "click btnFreeCoinClose", "wait 0.2");

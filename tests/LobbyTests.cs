@@ -9,13 +9,12 @@ using Xunit;
 // Helpers shared by the lobby tests.
 public abstract class LobbyTest : GameTest
 {
-    protected static string Today => Utils.DateTimeToStamp(DateTime.Now);
     protected static string DaysAgo(int d) => Utils.DateTimeToStamp(DateTime.Now.AddDays(-d));
 
     // The lobby of a player past the novice games, signed in today unless the prefs say otherwise.
     protected static void Lobby(params (string, object)[] prefs)
     {
-        Saved(("GameCount", 5), ("SigninShowNovice", 1), ("lastSiginTimer", Today));
+        PastGuides();
         Saved(prefs);
         Start();
     }
@@ -27,15 +26,6 @@ public abstract class LobbyTest : GameTest
     }
 
     protected static string Sprite(string name) => Obj(name).GetComponent<UnityEngine.UI.Image>().sprite.name;
-
-    // A bridge whose ads are cached or not and answer with the given code (1 success, 0 fail).
-    protected class AdJsb : JsbBase
-    {
-        public bool cached = true;
-        public int code = 1;
-        public override bool getIsCachedVideo() => cached;
-        public override void openAdvert(AdvertType type) => EventDispatcher.GameEvent.DispatchEvent(Event.advertComplate, (int)type + "," + code);
-    }
 }
 
 public class LobbyTests : LobbyTest
@@ -43,10 +33,7 @@ public class LobbyTests : LobbyTest
     [Fact]
     public void J1_boot_picks_the_bridge_opens_the_splash_and_a_second_load_skips_the_start_up()
     {
-        var outWas = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
+        var lines = Log(() =>
         {
             Start("Android");
             Assert.IsType<JsbAndroid>(PlatformManager.Jsb);
@@ -55,9 +42,7 @@ public class LobbyTests : LobbyTest
             Do("wait 1");
             Assert.Equal("Main", SceneManager.activeScene);
             Assert.Same(user, MyConfig.selfUser);
-        }
-        finally { Console.SetOut(outWas); }
-        var lines = log.ToString().Split('\n');
+        }).Split('\n');
         Assert.Single(lines, l => l.Contains("openAdvert(1)"));
         Assert.Single(lines, l => l.Contains("ReportData(startLoading,"));
         Assert.Equal(2, lines.Count(l => l.StartsWith("[scene] Main")));

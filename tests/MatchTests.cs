@@ -13,7 +13,7 @@ public abstract class MatchTest : GameTest
     protected static void EnterMatch(params (string, object)[] prefs) => EnterMatch(null, prefs);
     protected static void EnterMatch(JsbBase jsb, params (string, object)[] prefs)
     {
-        Saved(("GameCount", 5), ("SigninShowNovice", 1), ("lastSiginTimer", Utils.DateTimeToStamp(DateTime.Now)));
+        PastGuides();
         Saved(prefs);
         Start();
         if (jsb != null) PlatformManager.Jsb = jsb;
@@ -33,16 +33,6 @@ public abstract class MatchTest : GameTest
     protected static T[] All<T>() where T : Component => Engine.Objects.Where(g => g.activeInHierarchy)
         .Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
     protected static void Place(Component c, Vector3 pos) => c.transform.position = new Vector3(pos.x, 0, pos.z);
-
-    protected class TestJsb : JsbBase
-    {
-        public bool cached = true, fail;
-        public int vibrations;
-        public override bool getIsCachedVideo() => cached;
-        public override void openVibrateShort() => vibrations++;
-        public override void openAdvert(AdvertType type) =>
-            EventDispatcher.GameEvent.DispatchEvent(Event.advertComplate, (int)type + "," + (fail ? 0 : 1));
-    }
 }
 
 public class MatchTests : MatchTest

@@ -7,12 +7,6 @@ using Xunit;
 
 public class PlatformRuleTests : GameTest
 {
-    // A bridge whose ad fails.
-    class FailingJsb : JsbBase
-    {
-        public override void openAdvert(AdvertType type) => EventDispatcher.GameEvent.DispatchEvent(Event.advertComplate, (int)type + ",0");
-    }
-
     // A device bridge: the ad's answer comes later, as a native message.
     class NativeJsb : JsbBase
     {
@@ -28,18 +22,9 @@ public class PlatformRuleTests : GameTest
 
     static void Lobby(string platform = null, params (string, object)[] prefs)
     {
-        Saved(("GameCount", 5), ("SigninShowNovice", 1), ("lastSiginTimer", Utils.DateTimeToStamp(DateTime.Now)));
+        PastGuides();
         Saved(prefs);
         Start(platform);
-    }
-
-    static string Log(Action a)
-    {
-        var old = Console.Out;
-        var w = new StringWriter();
-        Console.SetOut(w);
-        try { a(); } finally { Console.SetOut(old); }
-        return w.ToString();
     }
 
     static string Typed(string command) => Log(() => Do(command)).Split('\n').Last(l => l.StartsWith("text:")).Trim();
@@ -57,7 +42,7 @@ public class PlatformRuleTests : GameTest
     public void Ad_failure_and_success_reach_the_caller_once_and_the_handler_unregisters_itself()
     {
         Lobby();
-        PlatformManager.Jsb = new FailingJsb();
+        PlatformManager.Jsb = new TestJsb { fail = true };
         Do("click btnFree", "click btnFreeCoinReward");
         Assert.True(Shown("adFail"));
         Assert.False(Shown("noAd"));
