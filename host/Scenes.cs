@@ -52,14 +52,18 @@ static class Scenes
         return t;
     }
 
-    // The project's ButtonCom, its OnTap naming the handler as the scene file would.
     static GameObject Button(string name, Transform parent, float x, float y, Component target, string method)
     {
         var g = Ui(name, parent, x, y, 160, 80);
         g.AddComponent<Image>();
-        var b = g.AddComponent<ButtonCom>();
-        b.OnTap.calls.Add(new UnityEngine.Events.PersistentCall { target = target, method = method });
+        Tap(g, target, method);
         return g;
+    }
+
+    // The project's ButtonCom, its OnTap naming the handler as the scene file would.
+    static void Tap(GameObject g, Component target, string method)
+    {
+        g.AddComponent<ButtonCom>().OnTap.calls.Add(new UnityEngine.Events.PersistentCall { target = target, method = method });
     }
 
     static GameObject Camera(Vector3 pos, float pitch)
@@ -118,14 +122,13 @@ static class Scenes
             p.adSp = Ui("adIcon", item.transform, -60, -40, 30, 30);
             p.red = Ui("red", item.transform, 90, 65, 20, 20);
             item.AddComponent<Image>();
-            item.AddComponent<ButtonCom>().OnTap.calls.Add(new UnityEngine.Events.PersistentCall { target = p, method = "onCllick" });
+            Tap(item, p, "onCllick");
         }
 
-        main.btnWeapon = Button("btnWeapon", t, -300, 100, null, null);
+        main.btnWeapon = Ui("btnWeapon", t, -300, 100, 160, 80);
         var trial = main.btnWeapon.AddComponent<BtnWeaponStart>();
-        trial.iconSp = main.btnWeapon.GetComponent<Image>();
-        main.btnWeapon.GetComponent<ButtonCom>().OnTap.calls[0].target = trial;
-        main.btnWeapon.GetComponent<ButtonCom>().OnTap.calls[0].method = "OnClick";
+        trial.iconSp = main.btnWeapon.AddComponent<Image>();
+        Tap(main.btnWeapon, trial, "OnClick");
         Button("btnSkip", main.btnWeapon.transform, 0, -70, trial, "OnSkipAdClick");
 
         main.roleNode = Obj("roleNode", null, Vector3.zero);

@@ -35,7 +35,6 @@ namespace UnityEngine
         public void SetInt(string n, int v) => values[n] = v;
         public void SetFloat(string n, float v) => values[n] = v;
         public void SetVector(string n, Vector4 v) => values[n] = v;
-        public float GetFloat(string n) => values.TryGetValue(n, out var v) ? Convert.ToSingle(v) : 0;
         public void EnableKeyword(string k) => keywords.Add(k);
         public void DisableKeyword(string k) => keywords.Remove(k);
     }

@@ -14,18 +14,17 @@ namespace UnityEngine
         public string[] clips = new string[0];
         public float speed = 1;
         Dictionary<string, int> ints = new Dictionary<string, int>();
-        public HashSet<string> triggers = new HashSet<string>();
         string playing, looping;
         float t;
 
         public void SetInteger(string n, int v) { ints[n] = v; }
         public int GetInteger(string n) => ints.TryGetValue(n, out var v) ? v : 0;
+        // A trigger plays its clip at once; one without a clip does nothing.
         public void SetTrigger(string n)
         {
-            triggers.Add(n);
-            if (Clip(n) != null) { playing = n; t = 0; triggers.Remove(n); }
+            if (Clip(n) != null) { playing = n; t = 0; }
         }
-        public void ResetTrigger(string n) { triggers.Remove(n); }
+        public void ResetTrigger(string n) { }
         public string currentClip => playing ?? looping;
 
         string[] Clip(string key) => clips.Select(c => c.Split(':')).FirstOrDefault(c => c[0] == key);
