@@ -8,6 +8,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Host
 {
@@ -72,14 +73,47 @@ public static class Host
 
     static PointerEventData At(GameObject g, float dx = 0, float dy = 0) => new PointerEventData { position = (Vector2)g.transform.position + new Vector2(dx, dy) };
 
+    // True when the press at the pointer is taken by what lies on top of the object, as Unity's
+    // EventSystem finds it: an active Graphic with raycastTarget on, drawn later in the hierarchy
+    // (parents before children, later siblings on top) and not inside the object, whose rect (its
+    // world position with its size around it) holds the point.
+    static bool Covered(GameObject g, PointerEventData e)
+    {
+        var order = new List<Transform>();
+        foreach (var r in Engine.Objects.Where(o => o.transform.parent == null && o.activeInHierarchy).ToList()) Walk(r.transform, order);
+        var cover = order.Skip(order.IndexOf(g.transform) + 1)
+            .Where(t => t is RectTransform rt && !Inside(t, g.transform)
+                && Mathf.Abs(e.position.x - rt.position.x) <= rt.sizeDelta.x / 2 && Mathf.Abs(e.position.y - rt.position.y) <= rt.sizeDelta.y / 2)
+            .Select(t => t.GetComponent<Graphic>())
+            .LastOrDefault(c => c != null && c.enabled && c.raycastTarget);
+        if (cover != null) Console.WriteLine(g.name + " is covered by " + cover.name);
+        return cover != null;
+    }
+
+    static void Walk(Transform t, List<Transform> order)
+    {
+        if (!t.gameObject.activeSelf) return;
+        order.Add(t);
+        for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), order);
+    }
+
+    static bool Inside(Transform t, Transform g)
+    {
+        for (; t != null; t = t.parent) if (t == g) return true;
+        return false;
+    }
+
     // Pointer down and up on the object, as Unity's EventSystem sends them, with the mouse button
     // down for that frame.
     public static void Click(GameObject g)
     {
         Input.mouseDown[0] = true;
         var e = At(g);
-        foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(e);
-        foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(e);
+        if (!Covered(g, e))
+        {
+            foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(e);
+            foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(e);
+        }
         Engine.Frame();
     }
 
@@ -89,9 +123,11 @@ public static class Host
         var p = rest.Split(' ');
         var g = Find(string.Join(" ", p.Take(p.Length - 2)));
         var e = At(g, float.Parse(p[p.Length - 2], CultureInfo.InvariantCulture), float.Parse(p[p.Length - 1], CultureInfo.InvariantCulture));
-        if (held.Add(g))
+        if (!held.Contains(g))
         {
             Input.mouseDown[0] = true;
+            if (Covered(g, e)) { Engine.Frame(); return; }
+            held.Add(g);
             foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(e);
         }
         Input.touchCount = held.Count;
@@ -99,11 +135,12 @@ public static class Host
         Engine.Frame();
     }
 
+    // Lets go of the pointer held on the object; a press that was covered holds nothing.
     static void Release(GameObject g)
     {
-        held.Remove(g);
+        if (held.Remove(g))
+            foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(At(g));
         Input.touchCount = held.Count;
-        foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(At(g));
         Engine.Frame();
     }
 
@@ -135,12 +172,7 @@ public static class Host
         TMP_InputValidator v = p[0] == "phone" ? new TMP_PhoneNumberValidator() : new TMP_DigitValidator();
         string text = "";
         int pos = 0;
-        foreach (char ch in p.Length > 1 ? p[1] : "")
-        {
-            string before = text;
-            char c = v.Validate(ref text, ref pos, ch);
-            if (c != 0 && text == before) text = text.Insert(Math.Min(Math.Max(pos - 1, 0), text.Length), c.ToString());
-        }
+        foreach (char ch in p.Length > 1 ? p[1] : "") v.Validate(ref text, ref pos, ch);
         Console.WriteLine("text: \"" + text + "\" caret: " + pos);
     }
 

@@ -18,7 +18,7 @@ static class Scenes
             switch (scene)
             {
                 case "Load": return new[] { Load() };
-                case "Main": return new[] { Camera(new Vector3(0, 1.2f, -4), 10), Audio() }.Concat(Lobby()).ToArray();
+                case "Main": return new[] { Camera(new Vector3(0, 1.2f, -4), 10), Audio(), Native() }.Concat(Lobby()).ToArray();
                 case "SampleScene": return Match();
                 default: throw new Exception("no scene " + scene);
             }
@@ -85,6 +85,14 @@ static class Scenes
         return g;
     }
 
+    // The receiver of the native answers (UnitySendMessage).
+    static GameObject Native()
+    {
+        var g = Obj("EventGlobal", null, Vector3.zero);
+        g.AddComponent<EventGlobal>();
+        return g;
+    }
+
     static GameObject Load()
     {
         var canvas = Ui("Canvas", null);
@@ -143,9 +151,10 @@ static class Scenes
 
     static GameObject[] Match()
     {
-        var cam = Camera(new Vector3(0, 12, -8), 55);
-        var follow = cam.AddComponent<CameraFollow>();
-        follow.offect = new Vector3(0, 12, -8);
+        // The camera rig: CameraFollow on the ground with the role, the camera above and behind it.
+        var rig = Obj("CameraRig", null, Vector3.zero);
+        rig.AddComponent<CameraFollow>();
+        Camera(new Vector3(0, 12, -8), 55).transform.SetParent(rig.transform, false);
 
         // The HUD canvas named "Canvas" with GameView.
         var canvas = Ui("Canvas", null);
@@ -211,9 +220,16 @@ static class Scenes
             for (int i = 0; i < 4; i++) Obj("patrol", zone.transform, Quaternion.Euler(0, 90 * i, 0) * new Vector3(0, 0, 8));
         }
 
-        var native = Obj("EventGlobal", null, Vector3.zero);
-        native.AddComponent<EventGlobal>();
-        return new[] { cam, Audio(), canvas, game, gc.aircraft.gameObject, gc.protection.gameObject, gc.mask.gameObject, stage, sc.prefabManager.gameObject, sc.pathsObj, sc.buildPointObj, sc.propPointObj, sc.treeNode, sc.centerPoint, sc.bigDinosaurNode, native };
+        // Speed props inside the centre disc (no trees there), within the rings of prop points and waypoints.
+        var props = Obj("speedProps", null, Vector3.zero);
+        for (int i = 0; i < 4; i++)
+        {
+            var prop = Obj("speedProp", props.transform, Quaternion.Euler(0, 90 * i, 0) * new Vector3(0, 0, 8));
+            prop.AddComponent<SphereCollider>().isTrigger = true;
+            prop.AddComponent<Prop>();
+        }
+
+        return new[] { rig, Audio(), Native(), props, canvas, game, gc.aircraft.gameObject, gc.protection.gameObject, gc.mask.gameObject, stage, sc.prefabManager.gameObject, sc.pathsObj, sc.buildPointObj, sc.propPointObj, sc.treeNode, sc.centerPoint, sc.bigDinosaurNode };
     }
 
     static GameObject Tree(string name) => Resources.Load<GameObject>("Prefab/" + name);

@@ -19,7 +19,7 @@ public class BuffCom : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.tag == "Role")
+        if (target == null && other.tag == "Role")
         {
             Role role = other.GetComponent<Role>();
             role.AddBuff(this,model);

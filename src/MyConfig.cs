@@ -169,6 +169,7 @@ public class MyConfig
     {
         PlayerPrefs.SetInt("FLAG_SOUND",(int)flag);
         FLAG_SOUND = flag;
+        EventDispatcher.GameEvent.DispatchEvent(Event.ChangeSoundFlag);
     }
     
     public static void ResetFlagVibrate(SwitchType flag)

@@ -183,6 +183,14 @@ public class StageCtrl : MonoBehaviour
         }
         role.SetUserModel(userModel);
 
+        // 大厅升级的攻击、血量、速度
+        MultiplicativeModifier growModifier = new MultiplicativeModifier();
+        growModifier.modifiers.attack = (float)userModel.getGrowModelByType(GrowType.Attack).attack_percent;
+        growModifier.modifiers.hp = (float)userModel.getGrowModelByType(GrowType.Hp).hp_percent;
+        growModifier.modifiers.speed = (float)userModel.getGrowModelByType(GrowType.Speed).speed_percent;
+        growModifier.cd = int.MaxValue;
+        role.AddModifiers(growModifier);
+
         GameController.Instance.selfRole = role;
 
         CameraFollow.Instance.setTarget(role.transform);

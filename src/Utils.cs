@@ -76,7 +76,7 @@ public class Utils
 
         Vector3 line = to.position - from.position;
 
-        float angle2 = Mathf.Acos(Vector3.Dot(forard.normalized, line.normalized)) * Mathf.Rad2Deg;
+        float angle2 = Mathf.Acos(Mathf.Clamp(Vector3.Dot(forard.normalized, line.normalized), -1f, 1f)) * Mathf.Rad2Deg;
         
         if (angle2 <= angle)
         {

@@ -67,12 +67,14 @@ namespace UnityEngine
     // A prefab file is one JSON object: the root GameObject (see stubs/README.md).
     public static class Prefab
     {
-        // Sets a field as the editor would: a reference by the object's name, else a JSON value or a string.
+        // Sets a field as the editor would: an asset ("@Font/x", as in a prefab) or a reference by the
+        // object's name, else a JSON value or a string.
         public static void SetField(Component c, string name, string text)
         {
             var f = c.GetType().GetField(name) ?? throw new Exception(c.GetType().Name + " has no " + name);
             if (typeof(Object).IsAssignableFrom(f.FieldType))
             {
+                if (text.StartsWith("@")) { f.SetValue(c, Ref(text, f.FieldType, null)); return; }
                 var g = GameObject.Find(text) ?? throw new Exception("no object " + text);
                 f.SetValue(c, f.FieldType == typeof(GameObject) ? g : (object)g.GetComponent(f.FieldType));
                 return;

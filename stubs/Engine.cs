@@ -53,7 +53,7 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour mb) behaviours.Add(mb);
             if (c is Collider col) colliders.Add(col);
-            if (c is Animator || c is AI.NavMeshAgent || c is Rigidbody) ticking.Add(c);
+            if (c is ITick) ticking.Add(c);
         }
 
         internal static void AwakeTree(GameObject g)

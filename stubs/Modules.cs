@@ -1,7 +1,8 @@
 // Stand-ins for the Unity modules the game uses beside the core: AI (NavMeshAgent walking straight to
 // its destination on the flat island), SceneManagement (scenes built by the host), Analytics,
 // Rendering's BlendMode and the Android bridge (AndroidJavaClass / AndroidJavaObject: prints each
-// call and answers as a device with no ad cached).
+// call and answers as a device with no ad cached, or with a rewarded video cached when the
+// environment variable ANDROID_AD_CACHED is 1; the ad's answer is then sent to EventGlobal).
 using System;
 using System.Linq;
 
@@ -111,6 +112,7 @@ namespace UnityEngine
 
     public class AndroidJavaObject
     {
+        public static bool videoCached = Environment.GetEnvironmentVariable("ANDROID_AD_CACHED") == "1";
         protected string className;
         public AndroidJavaObject(string className) { this.className = className; }
 
@@ -122,7 +124,7 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args)
         {
             Call(methodName, args);
-            return default;
+            return methodName == "getIsCachedVideo" && videoCached ? (T)(object)true : default;
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI, EventSystems and Events as the game uses them: Text, Image, Slider,
-// GridLayoutGroup, RectTransformUtility, the pointer handler interfaces and UnityEvent with the calls
+// GridLayoutGroup (lays its children out), RectTransformUtility, the pointer handler interfaces and UnityEvent with the calls
 // a prefab names.
 using System.Collections.Generic;
 using System.Reflection;
@@ -33,11 +33,25 @@ namespace UnityEngine.UI
         public float fillAmount = 1;
     }
     public class Slider : Behaviour { public float value; }
-    public class GridLayoutGroup : Behaviour
+    // Lays its active children out in cells, row by row from the upper left, as Unity's layout does.
+    public class GridLayoutGroup : Behaviour, ITick
     {
         public Vector2 cellSize = new Vector2(100, 100);
         public Vector2 spacing;
         public RectOffset padding = new RectOffset();
+
+        void ITick.Tick()
+        {
+            var size = ((RectTransform)transform).sizeDelta;
+            int columns = Mathf.Max(1, (int)((size.x - padding.left - padding.right + spacing.x) / (cellSize.x + spacing.x))), i = 0;
+            for (int k = 0; k < transform.childCount; k++)
+            {
+                if (!(transform.GetChild(k) is RectTransform c) || !c.gameObject.activeSelf) continue;
+                c.anchoredPosition = new Vector2(-size.x / 2 + padding.left + i % columns * (cellSize.x + spacing.x) + cellSize.x / 2,
+                    size.y / 2 - padding.top - i / columns * (cellSize.y + spacing.y) - cellSize.y / 2);
+                i++;
+            }
+        }
     }
 }
 

@@ -25,7 +25,7 @@ public class ComponentTests : GameTest
         Transform cam = Obj("MainCamera").transform, plane = Obj("aircraft").transform;
         var prop = Engine.Objects.First(g => g.GetComponent<RippleAni>() != null).transform;
         Do("click btnTrialClose", "drag joystick 0 80", "wait 2", "release joystick", "wait 3");
-        var want = GameController.Instance.selfRole.transform.position + CameraFollow.Instance.offect;
+        var want = GameController.Instance.selfRole.transform.position + new Vector3(0, 12, -8);
         Assert.True(Vector3.Distance(cam.position, want) < 0.1f);
         Assert.True(plane.position.z < 76 && plane.position.z > 70 && plane.position.x == 0);
         Assert.InRange(prop.position.y, 0.5f, 1f);

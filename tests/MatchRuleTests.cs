@@ -351,7 +351,6 @@ public class MatchRuleTests : MatchTest
         Assert.Equal(0, MyConfig.keyNum);
 
         float speed = Self.GetModifiedState().speed;
-        Do("add speedProp Prop", "add speedProp SphereCollider radius=1 isTrigger=true");
         Place(Self, Obj("speedProp").transform.position);
         Do("wait 0.1");
         Assert.Equal(2 * speed, Self.GetModifiedState().speed, 3);

@@ -36,6 +36,7 @@ public class PlatformRuleTests : GameTest
         Assert.Equal("text: \"(123) 456-\" caret: 10", Typed("type phone 123456"));
         Assert.Equal("text: \"(123) 45\" caret: 8", Typed("type phone 1a2b3(4)-5"));
         Assert.Equal("text: \"\" caret: 0", Typed("type phone +x"));
+        Assert.Equal("text: \"(123) 456-7890\" caret: 14", Typed("type phone 123456789012"));
     }
 
     [Fact]

@@ -7,12 +7,13 @@ namespace TMPro
     public class TMP_DigitValidator : TMP_InputValidator
     {
         /// <summary>
-        /// A digit is accepted and the caret moves past it. A zero char rejects everything else.
+        /// A digit is inserted at the caret and the caret moves past it. A zero char rejects everything else.
         /// </summary>
         public override char Validate(ref string text, ref int pos, char ch)
         {
             if (ch >= '0' && ch <= '9')
             {
+                text = text.Insert(pos, ch.ToString());
                 pos += 1;
                 return ch;
             }
