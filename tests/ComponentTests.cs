@@ -49,6 +49,8 @@ public class ComponentTests : GameTest
         Assert.Equal("btn_click_1", AudioManager.Am.SoundPlayer.lastOneShot.name);
         Do("add speaker AudioSource", "add speaker Audio3DCom");
         Assert.True(Obj("speaker").GetComponent<AudioSource>().isPlaying);
+        Do("wait 0.5", "click checkSound");
+        Assert.False(Obj("speaker").GetComponent<AudioSource>().isPlaying);
     }
 
     [Fact]
@@ -90,6 +92,8 @@ public class ComponentTests : GameTest
         var labels = Engine.Objects.Select(g => g.GetComponent<TextMeshPro>()).Where(t => t != null).Skip(before).ToList();
         Assert.Equal(5, labels.Count);
         Assert.All(labels, t => Assert.Equal(("@", 96f), (t.text, t.fontSize)));
+        Do("add bench3 Benchmark03 SpawnType=1 NumberOfNPC=3 TheFont=@Font/arial");
+        Assert.Equal(3, Engine.Objects.Count(g => g.GetComponent<TextMesh>()?.font?.name == "arial"));
     }
 
     [Fact]

@@ -53,11 +53,11 @@ public class LobbyRuleTests : LobbyTest
         var hint = Obj("NoviceView(Clone)").GetComponent<NoviceView>();
         Assert.False(hint.maskBG.gameObject.activeSelf);
         Assert.True(hint.handTf.gameObject.activeSelf);
-        Do("click CoinPlane", "wait 0.1");
+        Do("click btnSigninReceive", "wait 0.1");
         Assert.False(Shown("NoviceView(Clone)"));
-        Assert.True(Shown("SigninView(Clone)"));
+        Assert.Equal(300, MyConfig.ZScore);
         Assert.Equal(1, PlayerPrefs.GetInt("SigninShowNovice"));
-        Do("click btnSigninClose", "wait 1", "click btnSignin", "wait 1");
+        Do("wait 1", "click btnSignin", "wait 1");
         Assert.True(Shown("SigninView(Clone)"));
         Assert.False(Shown("NoviceView(Clone)"));
         Assert.Equal(0, Engine.exceptions);

@@ -174,6 +174,8 @@ public class LobbyTests : LobbyTest
         var guide = Obj("NoviceView(Clone)").GetComponent<NoviceView>();
         Assert.Equal(new Vector2(-300, 100), guide.btnTf.anchoredPosition);
         Assert.True(guide.handTf.gameObject.activeSelf);
+        Assert.Contains("btnStart is covered by mask", Log(() => Do("click btnStart")));
+        Assert.Equal((0, "Main"), (MyConfig.GameCount, SceneManager.activeScene));
         Do("click btnNoviceTarget", "wait 1");
         Assert.Equal(204, SkinManager.getInstance().trialWeaponId);
         guide = Obj("NoviceView(Clone)").GetComponent<NoviceView>();

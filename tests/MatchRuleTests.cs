@@ -37,6 +37,34 @@ public class MatchRuleTests : MatchTest
     }
 
     [Fact]
+    public void A_target_straight_ahead_is_in_the_attack_cone_from_every_side()
+    {
+        var from = new GameObject("from").transform;
+        var to = new GameObject("to").transform;
+        for (int i = 0; i < 360; i++)
+        {
+            from.position = new Vector3(0.37f * i, 0, -0.53f * i);
+            to.position = from.position + Quaternion.Euler(0, i, 0) * new Vector3(0, 0, 1.3f);
+            from.LookAt(new Vector3(to.position.x, from.position.y, to.position.z));
+            Assert.True(Utils.AttackRangeDetection(from, to, 30, 2), "angle " + i);
+        }
+    }
+
+    [Fact]
+    public void Lobby_grades_scale_the_own_roles_attack_hp_and_speed_in_the_match()
+    {
+        EnterMatch(("grade_attack", 4), ("grade_hp", 2), ("grade_speed", 4));
+        Begin();
+        var mm = ModelManager.getInstance();
+        var c = mm.characterModelMap[Self.GetUserModel().roleId];
+        var w = mm.weaponModelMap[Self.GetUserModel().weaponId];
+        var s = Self.GetModifiedState();
+        Assert.Equal((float)(c.attack * w.attack_bonus * 1.25), s.attack, 3);
+        Assert.Equal((float)(c.hp * w.hp_bonus * 1.08), s.hp, 3);
+        Assert.Equal((float)(c.move_speed * w.move_speed_bonus * 1.125), s.speed, 3);
+    }
+
+    [Fact]
     public void A_level_comes_at_uplevel_need_keeping_the_rest_up_to_the_top()
     {
         EnterMatch();
@@ -53,7 +81,6 @@ public class MatchRuleTests : MatchTest
         Assert.Equal(0, Engine.exceptions);
     }
 
-    // Fails until Role.SetUserModel and Role.addExp set hp from the modified stats (see the report).
     [Fact]
     public void Kills_count_and_feed_the_killer_and_a_dinosaur_bite_feeds_the_dinosaur()
     {
@@ -153,7 +180,6 @@ public class MatchRuleTests : MatchTest
         Assert.Equal((3, 1), (PlayerPrefs.GetInt("star"), PlayerPrefs.GetInt("starNum")));
     }
 
-    // Fails until UserModel.AddStar stops at the top segment (see the report).
     [Fact]
     public void A_win_in_the_top_segment_stays_in_it_and_ends_with_the_reward_buttons()
     {
@@ -304,6 +330,23 @@ public class MatchRuleTests : MatchTest
     }
 
     [Fact]
+    public void A_wave_lands_on_the_ground_around_the_player_and_bites()
+    {
+        EnterMatch();
+        Begin();
+        foreach (var r in Stage.allRoles.Where(r => r != Self)) r.Attacked(10000);
+        Place(Self, new Vector3(0, 0, 30));
+        Do("wait 37");
+        Assert.Empty(All<ChasingPeopleDinosaur>());
+        Do("wait 1.5");
+        var wave = All<ChasingPeopleDinosaur>();
+        Assert.Equal(MyConfig.config.BuildDinosaurCount, wave.Length);
+        Assert.All(wave, d => Assert.True(d.transform.position.y < 0.1f && Dist(d, Self) < 8));
+        Do("wait 2");
+        Assert.True(HpBar(Self) < 1);
+    }
+
+    [Fact]
     public void A_big_dinosaur_patrols_chases_bites_goes_home_and_its_steps_shake_the_phone()
     {
         var jsb = new TestJsb();
@@ -359,6 +402,29 @@ public class MatchRuleTests : MatchTest
     }
 
     [Fact]
+    public void A_carried_buff_stays_with_its_carrier_whoever_brushes_past_and_ends_on_time()
+    {
+        EnterMatch();
+        Begin();
+        Place(Self, Vector3.zero);
+        float attack = Self.GetModifiedState().attack;
+        var model = ModelManager.getInstance().buffModelMap[1];
+        var buff = Utils.CreateInstance(Resources.Load<GameObject>("Prefab/" + model.prefab));
+        buff.transform.position = Self.transform.position;
+        buff.GetComponent<BuffCom>().SetModel(model);
+        Do("wait 1");
+        Assert.Equal(attack * (float)model.attack_add, Self.GetModifiedState().attack, 3);
+        var foe = Foe();
+        Place(foe, Self.transform.position);
+        Do("wait 0.2");
+        Place(foe, new Vector3(0, 0, -40));
+        Do("wait 9");
+        Assert.True(buff == null);
+        Assert.Equal(attack, Self.GetModifiedState().attack, 3);
+        Assert.False(Shown("buffSlider"));
+    }
+
+    [Fact]
     public void The_first_game_shows_the_start_tip_not_the_trial_and_its_click_starts_the_intro()
     {
         Start();
@@ -372,7 +438,6 @@ public class MatchRuleTests : MatchTest
         Assert.True(Obj("aircraft").transform.position.z < 79);
     }
 
-    // Fails until GameController.SuspendTime copes with a top scorer who died (see the report).
     [Fact]
     public void A_round_whose_top_scorer_died_still_ends_in_the_settlement()
     {

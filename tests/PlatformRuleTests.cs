@@ -47,6 +47,7 @@ public class PlatformRuleTests : GameTest
         Do("click btnFree", "click btnFreeCoinReward");
         Assert.True(Shown("adFail"));
         Assert.False(Shown("noAd"));
+        Assert.Equal("广告播放失败，未获得奖励", Text("adFail"));
         EventDispatcher.GameEvent.DispatchEvent(Event.advertComplate, "2,1");
         Assert.Equal(200, MyConfig.ZScore);
 
@@ -58,8 +59,6 @@ public class PlatformRuleTests : GameTest
         Assert.Equal(300, MyConfig.ZScore);
     }
 
-    // Fails until PlatformManager.openAdvert stops registering receiveAdHandle again while an ad
-    // is still waiting for its answer (PlatformManager.cs, openAdvert).
     [Fact]
     public void Each_platform_gets_its_bridge()
     {
@@ -80,8 +79,27 @@ public class PlatformRuleTests : GameTest
         Assert.DoesNotContain("openAdvert(2)", log);
         Assert.True(Shown("noAd"));
         Assert.False(Shown("adFail"));
+        Assert.Equal("暂无广告，请稍后再试", Text("noAd"));
         Assert.Equal(200, MyConfig.ZScore);
         Assert.Contains("[android] activity.openVibrate(500)", Log(() => PlatformManager.Jsb.openVibrateLong()));
+    }
+
+    [Fact]
+    public void Android_with_a_video_cached_pays_free_coins_only_when_the_device_answers_watched()
+    {
+        Lobby("Android");
+        UnityEngine.AndroidJavaObject.videoCached = true;
+        try
+        {
+            Assert.Contains("[android] activity.openAdvert(2)", Log(() => Do("click btnFree", "click btnFreeCoinReward", "wait 1")));
+            Assert.Equal(200, MyConfig.ZScore);
+            Do("send EventGlobal CallEvent 15,2,0");
+            Assert.True(Shown("adFail"));
+            Assert.Equal(200, MyConfig.ZScore);
+            Do("click btnAdTipClose", "click btnFreeCoinReward", "send EventGlobal CallEvent 15,2,1");
+            Assert.Equal(300, MyConfig.ZScore);
+        }
+        finally { UnityEngine.AndroidJavaObject.videoCached = false; }
     }
 
     [Fact]
