@@ -2,7 +2,8 @@
 // its destination on the flat island), SceneManagement (scenes built by the host), Analytics,
 // Rendering's BlendMode and the Android bridge (AndroidJavaClass / AndroidJavaObject: prints each
 // call and answers as a device with no ad cached, or with a rewarded video cached when the
-// environment variable ANDROID_AD_CACHED is 1; the ad's answer is then sent to EventGlobal).
+// environment variable ANDROID_AD_CACHED is 1; the device's answer to an ad is then the host's
+// `send EventGlobal CallEvent 15,TYPE,1` or `...,0`).
 using System;
 using System.Linq;
 

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI, EventSystems and Events as the game uses them: Text, Image, Slider,
-// GridLayoutGroup (lays its children out), RectTransformUtility, the pointer handler interfaces and UnityEvent with the calls
-// a prefab names.
+// GridLayoutGroup (lays its children out), RectTransformUtility, the pointer handler interfaces and
+// UnityEvent with the calls a prefab names.
 using System.Collections.Generic;
 using System.Reflection;
 
