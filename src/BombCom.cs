@@ -110,6 +110,14 @@ public class BombCom : MonoBehaviour
     {
         transform.position = startPos;
         transform.rotation = startRotation;
+        value = 1f;
+        transform.localScale = Vector3.one;
+        isPlay = false;
+        if (rigidbody != null)
+        {
+            rigidbody.isKinematic = true;
+            box.isTrigger = false;
+        }
         gameObject.SetActive(true);
     }
 }

@@ -100,7 +100,7 @@ public class ChasingPeopleDinosaur: BaseCom
             //通知击杀怪物任务
             EventDispatcher.GameEvent.DispatchEvent(5,this.model.name, target.GetUserModel().userName);
             target.addExp(this.model.score);
-            meshAgent.isStopped = false;
+            meshAgent.isStopped = true;
             this.GetComponent<AnimatorPlayCallBack>().SetCallBack(new CompleteCallBack(PlayDieOver));
             ChangeState(DinosaurAniState.Die);
             Destroy(GetComponent<CapsuleCollider>());

@@ -28,13 +28,13 @@ public class CoinAniView : ViewBase
                     model.firstHandle(model.AddCoin);
                     model.progressHandle(model.AddCoin,(float)index/(float)count);
                 }
-                else if (index >= count)
+                if (index >= count)
                 {
                     model.progressHandle(model.AddCoin, index / count);
                     model.endHandle(model.AddCoin);
                     destroyView();
                 }
-                else
+                else if (index > 1)
                 {
                     model.progressHandle(model.AddCoin, (float)index / (float)count);
                 }

@@ -102,7 +102,7 @@ public class GameView : MonoBehaviour
     }
     public void UpdateRankView()
     {
-        if (GameState.Game != GameController.Instance.gameState)
+        if (GameState.Ready == GameController.Instance.gameState)
         {
             return;
         }

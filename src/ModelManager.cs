@@ -100,8 +100,8 @@ public class ModelManager
         for (int i = 0; i < weaponModel.Count; i++)
         {
             weaponModelMap.Add(weaponModel[i].id, weaponModel[i]);
-            WeaponAiUseWeight = Mathf.Max(WeaponAiUseWeight, weaponModel[i].ai_use_weight);
-            WeaponAiBuildWeight = Mathf.Max(WeaponAiBuildWeight, weaponModel[i].build_weight);
+            WeaponAiUseWeight += weaponModel[i].ai_use_weight;
+            WeaponAiBuildWeight += weaponModel[i].build_weight;
         }
         //初始化皮肤配置
         textAsset = Resources.Load<TextAsset>(path + "skins");
@@ -116,11 +116,11 @@ public class ModelManager
             skinTypeModelMap[skinModel[i].skin_type].Add(skinModel[i]);
             if (skinModel[i].skin_type == SkinType.Weapon)
             {
-                SkinWeaponWeight = Mathf.Max(SkinWeaponWeight, skinModel[i].skin_try_weight);
+                SkinWeaponWeight += skinModel[i].skin_try_weight;
             }
             else
             {
-                SkinRoleWeight = Mathf.Max(SkinRoleWeight, skinModel[i].skin_try_weight);
+                SkinRoleWeight += skinModel[i].skin_try_weight;
             }
         }
 
@@ -174,7 +174,7 @@ public class ModelManager
         int currRandWeight = 0;
         for (int i = 0; i < aiModelMap.Count; i++)
         {
-            if (totalRandWeight <= currRandWeight + aiModelMap[(i + 1)].rand_weight)
+            if (totalRandWeight < currRandWeight + aiModelMap[(i + 1)].rand_weight)
             {
                 return aiModelMap[(i + 1)];
             }
@@ -243,7 +243,7 @@ public class ModelManager
 
     public SkinModel getRandTrialSkinModel(SkinType skinType)
     {
-        int totalRandWeight = Random.Range(0, SkinWeaponWeight);
+        int totalRandWeight = Random.Range(0, skinType == SkinType.Weapon ? SkinWeaponWeight : SkinRoleWeight);
         int currRandWeight = 0;
         List<SkinModel> models = skinTypeModelMap[skinType];
         for (int i = 0; i < models.Count; i++)
@@ -271,7 +271,7 @@ public class ModelManager
         var currWeight = 0f;
         for (int i = 0; i < dinosaurTypeModels[type].Count; i++)
         {
-            if (currWeight + dinosaurTypeModels[type][i].rand_weight >= rad)
+            if (currWeight + dinosaurTypeModels[type][i].rand_weight > rad)
             {
                 return dinosaurTypeModels[type][i];
             }
@@ -308,7 +308,7 @@ public class ModelManager
         var currWeight = 0f;
         for (int i = 0; i < buffModelTypeModels[type].Count; i++)
         {
-            if (currWeight + buffModelTypeModels[type][i].rand_weight >= rad)
+            if (currWeight + buffModelTypeModels[type][i].rand_weight > rad)
             {
                 return buffModelTypeModels[type][i];
             }

@@ -108,7 +108,7 @@ public class MyConfig
         }
         else
         {
-            if ((DateTime.Now.Day - FirstLoginTime.Day) >= 1)
+            if (DateTime.Now.Day != FirstLoginTime.Day)
             {
                 return false;
             }

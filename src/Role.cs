@@ -248,6 +248,7 @@ public class Role : BaseCom , BuffCallBack
             if (cd <= 0)
             {
                 SubModifiers(mod);
+                i--;
                 continue;
             }
         }
@@ -264,7 +265,7 @@ public class Role : BaseCom , BuffCallBack
 
     public void Update()
     {
-        if (GameController.Instance == null || GameController.Instance.gameState != GameState.Game || hp<0)
+        if (GameController.Instance == null || GameController.Instance.gameState != GameState.Game || hp<=0)
         {
             return;
         }
@@ -284,7 +285,7 @@ public class Role : BaseCom , BuffCallBack
             if (poisonTime>=1&&invincibleCd<=0)
             {
                 bool isSu = Attacked(MyConfig.config.PoisonCircleOutHp);
-                if (!isSu)
+                if (isSu && hp <= 0)
                 {
                     PlayDieAni();
                 }
@@ -707,6 +708,7 @@ public class Role : BaseCom , BuffCallBack
         }
         mesh.vertices = vertices.ToArray();
         mesh.triangles = tris;
+        Destroy(mf.mesh);
         mf.mesh = mesh;
         mr.material.shader = shader;
         mr.material.color = Color.red;
@@ -753,10 +755,10 @@ public class Role : BaseCom , BuffCallBack
 
         vertices.Add(center);
 
-        for (int i = 0; i < count; i++)
+        for (int i = 0; i <= count; i++)
         {
 
-            Vector3 v = Quaternion.Euler(0, -angle / 2 + eachAngle * (i - 1), 0) * starVec * radius + center;
+            Vector3 v = Quaternion.Euler(0, -angle / 2 + eachAngle * i, 0) * starVec * radius + center;
 
             vertices.Add(v);
         }

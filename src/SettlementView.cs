@@ -189,6 +189,7 @@ public class SettlementView : ViewBase
 
     public void OnRewardClick()
     {
+        SetRewardBtnShow(false);
         MyConfig.AddScore(RewardScore);
         EventDispatcher.GameEvent.DispatchEvent<int>(EventDispatcher.EventId.OpenChestSuccess, RewardScore);
         
@@ -204,6 +205,7 @@ public class SettlementView : ViewBase
             PlatformManager.openAdvert(AdvertType.ExcitationVideo, () =>
             {
                 // The video reward is five times the base amount.
+                SetRewardBtnShow(false);
                 MyConfig.AddScore(RewardScore * 5);
 
                 EventDispatcher.GameEvent.DispatchEvent<int>(EventDispatcher.EventId.OpenChestSuccess,

@@ -212,7 +212,7 @@ public class SkinView : ViewBase
             hpLabel.text = nums[1]+"%";
             attackRangeLabel.text = nums[2]+"%";
         }
-        attackLabel.gameObject.SetActive(nums[0] != "0");
+        attackLabel.gameObject.transform.parent.gameObject.SetActive(nums[0] != "0");
         hpLabel.gameObject.transform.parent.gameObject.SetActive(nums[1] != "0");
         attackRangeLabel.gameObject.transform.parent.gameObject.SetActive(nums[2] != "0");
 
@@ -257,6 +257,7 @@ public class SkinView : ViewBase
                     ViewController.getInstance().showTip("观看次数+1", 2f);
                 }
                 UpdateBottom();
+                UpdateItems();
                 DataReportManager.getInstance().Repert(DataReportEventId.skin);
             }),new FailCallBack(() =>
             {

@@ -399,15 +399,15 @@ public class StageCtrl : MonoBehaviour
 
 
     /// <summary>
-    /// Turns the role toward the origin at its own height, then moves it to a random child of
-    /// buildPointObj.
+    /// Turns the role toward the origin at its own height, then moves it to a random spawn point
+    /// still free in BuildPoints.
     /// </summary>
     public IEnumerator ResetRolePos(Role role) 
     {
         yield return new WaitForSeconds(0.01f);
         role.transform.LookAt(new Vector3(0,role.transform.position.y,0));
         yield return new WaitForSeconds(0.01f);
-        Vector3 pos = buildPointObj.transform.GetChild(UnityEngine.Random.Range(0, buildPointObj.transform.childCount)).transform.position;
+        Vector3 pos = BuildPoints[UnityEngine.Random.Range(0, BuildPoints.Count)];
         role.transform.position = pos;
         CameraFollow.Instance.setTarget(role.transform);
         GameController.Instance.selfRole = role;

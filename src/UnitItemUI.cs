@@ -80,8 +80,7 @@ public class UnitItemUI : MonoBehaviour
     public void PlayHpTip(string tip,Color color)
     {
         ViewController.getInstance().showHpTip(tip, 
-            hpNode.transform.localPosition
-            + transform.position,color);
+            hpNode.transform.position,color);
     }
 
 

@@ -78,7 +78,7 @@ public class Utils
 
         float angle2 = Mathf.Acos(Mathf.Clamp(Vector3.Dot(forard.normalized, line.normalized), -1f, 1f)) * Mathf.Rad2Deg;
         
-        if (angle2 <= angle)
+        if (dist <= radius && angle2 <= angle)
         {
             return true;
         }
@@ -183,7 +183,7 @@ public class Utils
     {
         yield return new WaitForSeconds(.1f);
         GridLayoutGroup gridLayout = listNode.GetComponent<GridLayoutGroup>();
-        float cellsCount = listNode.transform.childCount;
+        int cellsCount = listNode.transform.childCount;
         float height = ((cellsCount + num - 1) / num) * gridLayout.cellSize.y + 3;
         height += (((cellsCount + num - 1) /num) - 1) * gridLayout.spacing.y;
         height += gridLayout.padding.top;

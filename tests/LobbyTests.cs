@@ -108,6 +108,7 @@ public class LobbyTests : LobbyTest
         Lobby(("ZScore", 400));
         Do("click btnSkin", "wait 1");
         Assert.Equal(6, Obj("listNode").transform.childCount);
+        Assert.Equal(2 * 200 + 3 + 15, Obj("listNode").GetComponent<RectTransform>().sizeDelta.y);
         Do("click SkinItem(Clone)#2", "wait 0.2");
         Assert.Equal("10%", Text("attackLabel"));
         Assert.Equal("300", Text("unlockCoinLabel"));

@@ -48,6 +48,21 @@ public class MatchRuleTests : MatchTest
             from.LookAt(new Vector3(to.position.x, from.position.y, to.position.z));
             Assert.True(Utils.AttackRangeDetection(from, to, 30, 2), "angle " + i);
         }
+        to.position = from.position + from.forward * 2.5f;
+        Assert.False(Utils.AttackRangeDetection(from, to, 30, 2));
+    }
+
+    [Fact]
+    public void Weighted_draws_give_each_weapon_and_trial_skin_its_share_of_the_total_weight()
+    {
+        Start();
+        var mm = ModelManager.getInstance();
+        float Share(System.Func<int> draw, int id) => Enumerable.Range(0, 2000).Count(_ => draw() == id) / 2000f;
+        Assert.InRange(Share(() => mm.getRandAIUseWeaponModel().id, 206), 0.47f, 0.58f);
+        Assert.InRange(Share(() => mm.getRandBuildWeaponModel().id, 206), 0.46f, 0.57f);
+        Assert.InRange(Share(() => mm.getRandTrialSkinModel(SkinType.Weapon).id, 206), 0.47f, 0.57f);
+        foreach (int id in new[] { 1, 2, 3 })
+            Assert.InRange(Share(() => mm.getRandTrialSkinModel(SkinType.Role).id, id), 0.28f, 0.39f);
     }
 
     [Fact]
@@ -123,6 +138,47 @@ public class MatchRuleTests : MatchTest
         bar = HpBar(Self);
         Do("wait 3");
         Assert.Equal(bar, HpBar(Self));
+        Self.Attacked(bar * Self.GetModifiedState().hp - 5);
+        Place(Self, new Vector3(0, 0, 60));
+        Do("wait 1.1");
+        Assert.Equal(GameState.GameOver, State);
+    }
+
+    [Fact]
+    public void A_role_reset_in_the_round_goes_to_a_free_spawn_point_under_the_camera()
+    {
+        EnterMatch();
+        Begin();
+        Place(Self, new Vector3(5, 0, 5));
+        CameraFollow.Instance.setTarget(null);
+        Stage.StartCoroutine(Stage.ResetRolePos(Self));
+        Do("wait 0.1");
+        Assert.Equal(30, Self.transform.position.magnitude, 3);
+        Assert.Same(Self.transform, CameraFollow.Instance.target);
+        Assert.Equal(0, Engine.exceptions);
+    }
+
+    [Fact]
+    public void A_tree_piece_reset_after_it_was_sucked_in_is_whole_and_is_sucked_in_again()
+    {
+        EnterMatch();
+        Begin();
+        var piece = new GameObject("piece");
+        piece.transform.position = Self.transform.position + new Vector3(0, 0, 3);
+        piece.AddComponent<MeshFilter>();
+        var bomb = piece.AddComponent<BombCom>();
+        bomb.setTarget(Self.transform);
+        Do("wait 1.5");
+        Assert.False(piece.activeSelf);
+        bomb.resetItem();
+        Assert.True(piece.activeSelf);
+        Assert.Equal(Vector3.one, piece.transform.localScale);
+        bomb.setTarget(Self.transform);
+        Do("wait 1.2");
+        Assert.True(piece.activeSelf);
+        Assert.InRange(piece.transform.localScale.x, 0.5f, 0.99f);
+        Do("wait 0.5");
+        Assert.False(piece.activeSelf);
     }
 
     [Fact]
@@ -228,7 +284,9 @@ public class MatchRuleTests : MatchTest
         Assert.Equal(1, Lit(view));
         Do("wait 0.5");
         Assert.True(view.btnDouble.activeSelf && view.btnReceive.activeSelf && !view.btnAgain.activeSelf);
-        Do("click btnDoubleReward", "wait 3");
+        Do("click btnDoubleReward");
+        Assert.False(view.btnDouble.activeSelf || view.btnReceive.activeSelf);
+        Do("wait 3");
         Assert.Equal(1000 + 5 * reward, MyConfig.ZScore);
         Assert.Equal("Main", UnityEngine.SceneManagement.SceneManager.activeScene);
     }

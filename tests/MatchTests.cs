@@ -270,7 +270,9 @@ public class MatchTests : MatchTest
         Assert.Equal("第" + rank + "名", view.rankLabel.text);
         int reward = (int)Mathf.Ceil((int)Stage.allScoreMap[MyConfig.selfUser.userId] / 10f);
         Assert.Equal(reward.ToString(), view.coinLabel.text);
-        Do("click btnReceiveReward", "wait 3");
+        Do("click btnReceiveReward");
+        Assert.False(Shown("btnReceiveReward") || Shown("btnDoubleReward"));
+        Do("wait 3");
         Assert.Equal(coins + reward, MyConfig.ZScore);
         Assert.Equal("Main", UnityEngine.SceneManagement.SceneManager.activeScene);
         Assert.Equal(0, Engine.exceptions);
