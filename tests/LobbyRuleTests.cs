@@ -29,6 +29,15 @@ public class LobbyRuleTests : LobbyTest
     }
 
     [Fact]
+    public void Signin_receive_on_day_seven_gives_its_skin()
+    {
+        Lobby(("lastSiginTimer", DaysAgo(1)), ("signinCumulativeCount", 6));
+        Do("click btnSigninReceive", "wait 2");
+        Assert.Equal(200 + 500, MyConfig.ZScore);
+        Assert.Equal("201,1,206", PlayerPrefs.GetString("unlockSkinIds"));
+    }
+
+    [Fact]
     public void Signin_ad_fail_or_no_ad_claims_nothing()
     {
         Lobby(("lastSiginTimer", DaysAgo(1)));
