@@ -151,7 +151,7 @@ public class AIBase : MonoBehaviour
             StartRoad();
             return;
         }
-        tree = Utils.OnGeRoletMixTransForm(transform, trees).GetComponent<ObstacleCom>();
+        tree = Utils.GetNearestTransform(transform, trees).GetComponent<ObstacleCom>();
         role.coms.Add(tree);
         isRoad = false;
     }

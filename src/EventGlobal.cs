@@ -4,13 +4,13 @@ public class EventGlobal : MonoBehaviour
 {
     public void CallEvent(string param)
     {
-        string[] cast = param.Split(',');
+        string[] parts = param.Split(',');
         string p = "";
-        for(int i = 1;i< cast.Length;i ++)
+        for(int i = 1;i< parts.Length;i ++)
         {
             if (p != "") p += ",";
-            p += cast[i];
+            p += parts[i];
         }
-        EventDispatcher.GameEvent.DispatchEvent(int.Parse(cast[0]), p.ToString());
+        EventDispatcher.GameEvent.DispatchEvent(int.Parse(parts[0]), p.ToString());
     }
 }

@@ -70,7 +70,7 @@ public class ObstacleCom : BaseCom
         if (isBatch == false)
         {
             isBatch = true;
-            StageCtrl.Instance.ClearThreePrefabInstance(prefabInstance);
+            StageCtrl.Instance.ClearTreePrefabInstance(prefabInstance);
         }
     }
 
@@ -78,7 +78,7 @@ public class ObstacleCom : BaseCom
     {
         if (isBatch == false)
         {
-            if (op) StageCtrl.Instance.ClearThreePrefabInstance(prefabInstance);
+            if (op) StageCtrl.Instance.ClearTreePrefabInstance(prefabInstance);
             for (int i = 0; i < transform.childCount; i++)
             {
                 Material m = transform.GetChild(i).GetComponent<MeshRenderer>().material;
@@ -99,7 +99,7 @@ public class ObstacleCom : BaseCom
             if (op == false)
             {
                 
-                StageCtrl.Instance.AddThreePrefabInstance(prefabInstance);
+                StageCtrl.Instance.AddTreePrefabInstance(prefabInstance);
             }
         }
         else
@@ -127,7 +127,7 @@ public class ObstacleCom : BaseCom
         yield return new WaitForSeconds(0.1f);
         if (isBatch == false)
         {
-            StageCtrl.Instance.AddThreePrefabInstance(prefabInstance);
+            StageCtrl.Instance.AddTreePrefabInstance(prefabInstance);
         }
     }
 

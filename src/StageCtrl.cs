@@ -717,7 +717,7 @@ public class StageCtrl : MonoBehaviour
 
             var fab = GOr.GetComponent<GPUInstancerPrefab>();
             obstacleCom.SetInstancerPrefab(fab);
-            AddThreePrefabInstance(fab);
+            AddTreePrefabInstance(fab);
         }
     }
 
@@ -726,7 +726,7 @@ public class StageCtrl : MonoBehaviour
     /// treeFabs mirrors what is registered with GPU Instancer, so each instance is removed at most
     /// once. Only prototypes with addRuntimeHandlerScript are registered.
     /// </summary>
-    public void ClearThreePrefabInstance(GPUInstancerPrefab fab)
+    public void ClearTreePrefabInstance(GPUInstancerPrefab fab)
     {
         if (fab.prefabPrototype.addRuntimeHandlerScript && treeFabs.Contains(fab))
         {
@@ -738,7 +738,7 @@ public class StageCtrl : MonoBehaviour
     /// <summary>
     /// The Contains check keeps an instance from being added twice.
     /// </summary>
-    public void AddThreePrefabInstance(GPUInstancerPrefab fab)
+    public void AddTreePrefabInstance(GPUInstancerPrefab fab)
     {
         if (fab.prefabPrototype.addRuntimeHandlerScript)
         {

@@ -132,7 +132,7 @@ public class Utils
         return false;
     }
 
-    public static Transform OnGeRoletMixTransForm(Transform transform, List<BaseCom> objs)
+    public static Transform GetNearestTransform(Transform transform, List<BaseCom> objs)
     {
         float minDist = 10000;
         float dist = 0;
@@ -151,7 +151,7 @@ public class Utils
 
     
     //获取时间戳
-    public static long DateTime(DateTime now)
+    public static long GetTimeStamp(DateTime now)
     {
         DateTime Jan1st1970 = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
         return (long)(now - Jan1st1970).TotalMilliseconds;
@@ -164,7 +164,7 @@ public class Utils
     /// <returns>Unix时间戳格式</returns>
     public static string DateTimeToStamp(System.DateTime now)
     {
-        return DateTime(now).ToString();
+        return GetTimeStamp(now).ToString();
     }
     /// <summary>
     /// 时间戳转为C#格式时间
