@@ -98,7 +98,7 @@ public class ChasingPeopleDinosaur: BaseCom
             hp = 0;
             isDie = true;
             //通知击杀怪物任务
-            EventDispatcher.GameEvent.DispatchEvent(5,this.model.name, target.GetUserModel().userName);
+            EventDispatcher.GameEvent.DispatchEvent(GameEvent.ON_MSG_DINOSAUR,this.model.name, target.GetUserModel().userName);
             target.addExp(this.model.score);
             meshAgent.isStopped = true;
             this.GetComponent<AnimatorPlayCallBack>().SetCallBack(new CompleteCallBack(PlayDieOver));

@@ -25,9 +25,9 @@ public class GameController : MonoBehaviour
     {
         Instance = this;
         curProtectionRange = protectionRange;
-        EventDispatcher.GameEvent.Regist<bool>((int) EventType.GameOver, GameOver);
-        EventDispatcher.GameEvent.Regist((int) EventType.Revive, ReviveHandle);
-        EventDispatcher.GameEvent.Regist((int) EventType.TimeOver, TimeOverHandle);
+        EventDispatcher.GameEvent.Regist<bool>(EventType.GameOver, GameOver);
+        EventDispatcher.GameEvent.Regist(EventType.Revive, ReviveHandle);
+        EventDispatcher.GameEvent.Regist(EventType.TimeOver, TimeOverHandle);
         gameTime = MyConfig.config.GameTime;
         DataReportManager.getInstance().RepertByTime(DataReportEventId.loadScene,MyConfig.ResetCurTime());
     }
@@ -41,9 +41,9 @@ public class GameController : MonoBehaviour
 
     void OnDestroy()
     {
-        EventDispatcher.GameEvent.UnRegist<bool>((int) EventType.GameOver, GameOver);
-        EventDispatcher.GameEvent.UnRegist((int) EventType.Revive, ReviveHandle);
-        EventDispatcher.GameEvent.UnRegist((int) EventType.TimeOver, TimeOverHandle);
+        EventDispatcher.GameEvent.UnRegist<bool>(EventType.GameOver, GameOver);
+        EventDispatcher.GameEvent.UnRegist(EventType.Revive, ReviveHandle);
+        EventDispatcher.GameEvent.UnRegist(EventType.TimeOver, TimeOverHandle);
     }
 
     float checkBuildTreeTime = 0;
@@ -279,7 +279,7 @@ public class GameController : MonoBehaviour
 
     public void showGameView()
     {
-        EventDispatcher.GameEvent.DispatchEvent<bool>((int) EventType.ControlUI,true);
+        EventDispatcher.GameEvent.DispatchEvent<bool>(EventType.ControlUI,true);
         CameraFollow.Instance.SetIsMoveToEnd(false);
         Vector3[] v = new Vector3[2];
         v[0] = new Vector3(0, aircraft.transform.position.y, 0);

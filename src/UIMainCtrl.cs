@@ -85,23 +85,23 @@ public class UIMainCtrl : UnityEngine.MonoBehaviour
 
     private void RegistEvent()
     {
-        EventDispatcher.GameEvent.Regist<int>(13, TrialWeaponHandle);
-        EventDispatcher.GameEvent.Regist<int>(3,ChangeWeaponHandle);
-        EventDispatcher.GameEvent.Regist<int>(2,ChangeRoleHandle);
+        EventDispatcher.GameEvent.Regist<int>(EventID.NOTICE_WEAPONICON_REFRESH, TrialWeaponHandle);
+        EventDispatcher.GameEvent.Regist<int>(Event.ChangeWeaponId, ChangeWeaponHandle);
+        EventDispatcher.GameEvent.Regist<int>(Event.ChangeRoleId, ChangeRoleHandle);
 
-        EventDispatcher.GameEvent.Regist<int>(14,SigninHandle);
+        EventDispatcher.GameEvent.Regist<int>(EventDispatcher.EventId.SigninCount, SigninHandle);
 
-        EventDispatcher.GameEvent.Regist(1, ChangeCoinHandle);
+        EventDispatcher.GameEvent.Regist(EventType.ChangeCoin, ChangeCoinHandle);
     }
 
     private void OnDestroy()
     {
-        EventDispatcher.GameEvent.UnRegist<int>(13, TrialWeaponHandle);
-        EventDispatcher.GameEvent.UnRegist<int>(3, ChangeWeaponHandle);
-        EventDispatcher.GameEvent.UnRegist<int>(2, ChangeRoleHandle);
+        EventDispatcher.GameEvent.UnRegist<int>(EventID.NOTICE_WEAPONICON_REFRESH, TrialWeaponHandle);
+        EventDispatcher.GameEvent.UnRegist<int>(Event.ChangeWeaponId, ChangeWeaponHandle);
+        EventDispatcher.GameEvent.UnRegist<int>(Event.ChangeRoleId, ChangeRoleHandle);
 
-        EventDispatcher.GameEvent.UnRegist<int>(14, SigninHandle);
-        EventDispatcher.GameEvent.UnRegist(1, ChangeCoinHandle);
+        EventDispatcher.GameEvent.UnRegist<int>(EventDispatcher.EventId.SigninCount, SigninHandle);
+        EventDispatcher.GameEvent.UnRegist(EventType.ChangeCoin, ChangeCoinHandle);
     }
 
     public IEnumerator Text()

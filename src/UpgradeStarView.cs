@@ -43,7 +43,7 @@ public class UpgradeStarView : ViewBase
 			{
 				MyConfig.AddScore(coin * int.Parse(d), false);
 
-				EventDispatcher.GameEvent.DispatchEvent(12, coin * int.Parse(d));
+				EventDispatcher.GameEvent.DispatchEvent(EventDispatcher.EventId.OpenChestSuccess, coin * int.Parse(d));
 				DoubleCallBack();
 				destroyView();
 			}), new FailCallBack(() =>
@@ -61,7 +61,7 @@ public class UpgradeStarView : ViewBase
 	public void OnReceiveClick()
 	{
 		MyConfig.AddScore(coin, true);
-		EventDispatcher.GameEvent.DispatchEvent(12,coin);
+		EventDispatcher.GameEvent.DispatchEvent(EventDispatcher.EventId.OpenChestSuccess,coin);
 		ReceiveCallBack();
 		destroyView();
 	}
