@@ -47,7 +47,6 @@ public class BombCom : MonoBehaviour
         }
         
         rigidbody.velocity = Vector3.zero;
-        var angle = transform.localPosition;
         if (gameObject.activeInHierarchy)
         {
             StartCoroutine(PlaySuction());

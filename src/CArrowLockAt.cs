@@ -86,7 +86,6 @@ public class CArrowLockAt : MonoBehaviour
     Rect CalRectByCanvas(RectTransform c, Vector2 uiSize)
     {
         Rect tempRect = Rect.zero;
-        var defaultSize = c.sizeDelta;
         tempRect.xMin = devValue.x + uiSize.x / 2 + devValue.x;
         tempRect.yMin = devValue.y + uiSize.y / 2 + devValue.y;
         tempRect.xMax = Screen.width - uiSize.x - devValue.x;

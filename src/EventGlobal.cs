@@ -11,6 +11,6 @@ public class EventGlobal : MonoBehaviour
             if (p != "") p += ",";
             p += parts[i];
         }
-        EventDispatcher.GameEvent.DispatchEvent(int.Parse(parts[0]), p.ToString());
+        EventDispatcher.GameEvent.DispatchEvent(int.Parse(parts[0]), p);
     }
 }

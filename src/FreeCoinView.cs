@@ -29,7 +29,6 @@ public class FreeCoinView : ViewBase
         {
             PlatformManager.openAdvert(AdvertType.ExcitationVideo, () =>
             {
-                var beforeNum = MyConfig.ZScore;
                 MyConfig.AddScore(MyConfig.config.AdRewardCoin, false);
                 EventDispatcher.GameEvent.DispatchEvent<int>(EventType.PlayCoinAni, MyConfig.config.AdRewardCoin);
                 DataReportManager.getInstance().Repert(DataReportEventId.freeCoin);

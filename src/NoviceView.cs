@@ -116,7 +116,7 @@ public class NoviceView: ViewBase
         // touchCount also counts touches that are only held down.
         if (!isItCompulsory)
         {
-            if (Input.touchCount > 0 || Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown((1)))
+            if (Input.touchCount > 0 || Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1))
             {
                 OnClick();
             }

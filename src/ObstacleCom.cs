@@ -156,7 +156,6 @@ public class ObstacleCom : BaseCom
         float per = 1 - hp / obsModel.hp;
         int index = (int) (obstacleNum * per);
         index = Mathf.Min(index, obstacleNum);
-        List<Transform> rTs = new List<Transform>();
         for (int i = 0; i < index; i++)
         {
             BombCom bomb = bombComs[i];

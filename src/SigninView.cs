@@ -51,7 +51,6 @@ public class SigninView : ViewBase
         
         SigninManager.getInstance().signinCount();
         
-        int curScore = MyConfig.ZScore;
         MyConfig.AddScore(model.reward_gold);
         
         EventDispatcher.GameEvent.DispatchEvent<int>(EventDispatcher.EventId.OpenChestSuccess, model.reward_gold);
@@ -92,7 +91,6 @@ public class SigninView : ViewBase
                     SkinManager.getInstance().unlockSkin(model.reward_skinid);
                 }
 
-                int curScore = MyConfig.ZScore;
                 MyConfig.AddScore(model.reward_gold * count);
                 
                 EventDispatcher.GameEvent.DispatchEvent<int>(EventDispatcher.EventId.OpenChestSuccess,

@@ -91,7 +91,6 @@ public class Utils
     //forceradius ,  rightRadius 分别是 up,和right 方向的半径 
     public static bool AttackBoxRangeDetection(Transform from, Transform to, float forwardDistance , float rightDistance)
     {
-        float dist = Vector3.Distance(from.position, to.position);
        
         Vector3 line = to.position - from.position;
         
