@@ -19,7 +19,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void J21_camera_follows_the_role_and_shakes_the_aircraft_flies_in_props_bob_labels_face_the_camera()
+    public void Camera_follows_the_role_and_shakes_the_aircraft_flies_in_props_bob_labels_face_the_camera()
     {
         Match();
         Transform cam = Obj("MainCamera").transform, plane = Obj("aircraft").transform;
@@ -39,7 +39,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void J22_lobby_music_button_sound_and_3d_sound_play_by_the_flags()
+    public void Lobby_music_button_sound_and_3d_sound_play_by_the_flags()
     {
         Saved(("GameCount", 5), ("lastSiginTimer", Utils.DateTimeToStamp(DateTime.Now)));
         Start();
@@ -54,7 +54,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void J23_fps_counter_shows_frames_per_second_every_half_second()
+    public void Fps_counter_shows_frames_per_second_every_half_second()
     {
         Saved(("GameCount", 5), ("lastSiginTimer", Utils.DateTimeToStamp(DateTime.Now)));
         Start();
@@ -65,7 +65,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void J24_android_bridge_reports_and_a_native_ad_answer_comes_back_through_EventGlobal()
+    public void Android_bridge_reports_and_a_native_ad_answer_comes_back_through_EventGlobal()
     {
         string log = Log(() => Match("Android", new CachedAndroid()));
         Assert.Contains("[android] activity.openAdvert(1)", log);
@@ -81,7 +81,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void J25_validators_take_typed_characters_and_Benchmark03_spawns_its_labels()
+    public void Validators_take_typed_characters_and_Benchmark03_spawns_its_labels()
     {
         Saved(("GameCount", 5), ("lastSiginTimer", Utils.DateTimeToStamp(DateTime.Now)));
         Start();
@@ -97,7 +97,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void J26_window_shows_hides_and_unhides_paths_collect_points_DestroyAll_clears()
+    public void Window_shows_hides_and_unhides_paths_collect_points_DestroyAll_clears()
     {
         Saved(("GameCount", 5), ("lastSiginTimer", Utils.DateTimeToStamp(DateTime.Now)));
         Start();

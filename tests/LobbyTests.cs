@@ -1,4 +1,4 @@
-// The lobby's jobs J1..J10, one short test each, played through the host.
+// The lobby's jobs, one short test each, played through the host.
 using System;
 using System.IO;
 using System.Linq;
@@ -31,7 +31,7 @@ public abstract class LobbyTest : GameTest
 public class LobbyTests : LobbyTest
 {
     [Fact]
-    public void J1_boot_picks_the_bridge_opens_the_splash_and_a_second_load_skips_the_start_up()
+    public void Boot_picks_the_bridge_opens_the_splash_and_a_second_load_skips_the_start_up()
     {
         var lines = Log(() =>
         {
@@ -50,7 +50,7 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
-    public void J2_lobby_shows_coins_items_role_red_dots_panels_and_music()
+    public void Lobby_shows_coins_items_role_red_dots_panels_and_music()
     {
         Lobby(("ZScore", 500), ("weaponId", 202), ("unlockSkinIds", "201,1,202"));
         Assert.Equal("500", Text("coin"));
@@ -70,7 +70,7 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
-    public void J3_upgrade_with_coins_raises_the_grade_and_takes_its_cost()
+    public void Upgrade_with_coins_raises_the_grade_and_takes_its_cost()
     {
         Lobby(("ZScore", 110));
         Do("click propAttack", "click propSpeed");
@@ -84,7 +84,7 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
-    public void J4_sign_in_receive_gives_the_day_coins_once_a_day()
+    public void Sign_in_receive_gives_the_day_coins_once_a_day()
     {
         Lobby(("lastSiginTimer", DaysAgo(2)));
         Assert.True(Shown("SigninView(Clone)"));
@@ -103,7 +103,7 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
-    public void J5_skin_unlocked_with_coins_and_used_arms_the_lobby_role()
+    public void Skin_unlocked_with_coins_and_used_arms_the_lobby_role()
     {
         Lobby(("ZScore", 400));
         Do("click btnSkin", "wait 1");
@@ -123,7 +123,7 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
-    public void J6_settings_toggle_and_save_music_sound_vibration()
+    public void Settings_toggle_and_save_music_sound_vibration()
     {
         Lobby();
         Do("click btnSetting", "wait 0.5", "click checkMusic", "click checkSound", "click checkVibrate");
@@ -139,7 +139,7 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
-    public void J7_free_coins_by_ad_fly_into_the_coin_plane()
+    public void Free_coins_by_ad_fly_into_the_coin_plane()
     {
         Lobby();
         Do("click btnFree", "wait 0.5");
@@ -155,7 +155,7 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
-    public void J8_weapon_trial_by_ad_counts_and_arms_the_role()
+    public void Weapon_trial_by_ad_counts_and_arms_the_role()
     {
         Lobby();
         Assert.Equal("skin_204", Sprite("btnWeapon"));
@@ -169,7 +169,7 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
-    public void J9_first_game_guides_lead_through_the_trial_weapon_to_the_match()
+    public void First_game_guides_lead_through_the_trial_weapon_to_the_match()
     {
         Start();
         var guide = Obj("NoviceView(Clone)").GetComponent<NoviceView>();
@@ -188,7 +188,7 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
-    public void J10_start_counts_the_game_and_loads_the_match_through_load()
+    public void Start_counts_the_game_and_loads_the_match_through_load()
     {
         Lobby();
         Do("click btnStart");

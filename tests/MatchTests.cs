@@ -38,7 +38,7 @@ public abstract class MatchTest : GameTest
 public class MatchTests : MatchTest
 {
     [Fact]
-    public void J11_setup_places_roles_props_and_trees_then_offers_a_trial()
+    public void Setup_places_roles_props_and_trees_then_offers_a_trial()
     {
         EnterMatch();
         Assert.Equal(1 + ModelManager.getInstance().starModelMap[1].ai_num, Stage.allRoles.Count);
@@ -64,7 +64,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void J12_the_joystick_starts_and_moves_a_role_that_attacks_when_still()
+    public void The_joystick_starts_and_moves_a_role_that_attacks_when_still()
     {
         var jsb = new TestJsb();
         EnterMatch(jsb);
@@ -88,7 +88,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void J13_a_tree_loses_pieces_falls_and_turns_see_through_around_a_role()
+    public void A_tree_loses_pieces_falls_and_turns_see_through_around_a_role()
     {
         EnterMatch();
         Begin();
@@ -115,7 +115,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void J14_a_kill_counts_feeds_and_raises_the_level()
+    public void A_kill_counts_feeds_and_raises_the_level()
     {
         EnterMatch();
         Begin();
@@ -132,7 +132,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void J15_the_AI_opponents_roam_and_chop_trees()
+    public void The_AI_opponents_roam_and_chop_trees()
     {
         EnterMatch();
         var spawns = Stage.allRoles.Select(r => r.transform.position).ToList();
@@ -144,7 +144,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void J16_a_warning_a_wave_of_small_dinosaurs_and_a_big_one_in_its_zone()
+    public void A_warning_a_wave_of_small_dinosaurs_and_a_big_one_in_its_zone()
     {
         EnterMatch();
         Begin();
@@ -161,7 +161,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void J17_key_and_weapon_are_picked_up_and_a_buff_counts_down()
+    public void Key_and_weapon_are_picked_up_and_a_buff_counts_down()
     {
         EnterMatch();
         Begin();
@@ -191,7 +191,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void J18_clock_zone_shrinking_after_a_warning_ranking_and_arrows()
+    public void Clock_zone_shrinking_after_a_warning_ranking_and_arrows()
     {
         EnterMatch();
         Assert.Equal("02:00", Text("countDown"));
@@ -221,7 +221,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void J19_death_opens_the_revive_countdown_and_an_ad_revives_for_2_safe_s()
+    public void Death_opens_the_revive_countdown_and_an_ad_revives_for_2_safe_s()
     {
         EnterMatch();
         Begin();
@@ -243,7 +243,7 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
-    public void J20_time_over_leads_to_chests_the_settlement_and_the_lobby()
+    public void Time_over_leads_to_chests_the_settlement_and_the_lobby()
     {
         EnterMatch(("KeyNum", 3), ("ZScore", 1000));
         Begin();
